@@ -2,17 +2,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.InputSystem;
 using TMPro;
-using Unity.Collections;
-using Unity.Jobs;
-using static AppealManager;
 using static BattleModeScript;
 
 public partial class BattleModeScript : MonoBehaviour
 {
-  public //バトル中の処理用スクリプト
-
-  MainGameScript mgs;
-  int cNo;
+  //バトル中の処理用スクリプト
 
   public (bool, int) AllyCheck(int cNo)
   { //味方全滅チェック

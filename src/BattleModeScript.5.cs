@@ -3,7 +3,6 @@ using UnityEngine;
 
 public partial class BattleModeScript : MonoBehaviour
 {
-    public MainGameScript mgs;
     //생성 범위위의 변수들입니다.
     #region
     //타겟 캐릭터의 아이템 사용 범위 설정 함수입니다.

@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using static UnityEngine.Screen;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using System;
 
 public partial class BattleModeScript : MonoBehaviour
 {
-    public MainGameScript mgs;
 
     //(キャラの行動範囲表示)
     public void ChaMovedActionRange(Character c, int aMass, bool tList)

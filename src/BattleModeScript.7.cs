@@ -37,14 +37,6 @@ public partial class BattleModeScript : MonoBehaviour
 
     string bText = "";
 
-    public MainGameScript mgs;
-    int cNo;
-    bool reMember;
-    public bool doTeamEnd;
-    public int doTeam;
-
-    public int phase;
-
     /// <summary>
     /// Redraws the battle map each frame: map tiles, field objects and units in a 3x3 grid of
     /// copies, then rebuilds the occupancy and walkability grids and places the camera.

@@ -22,4 +22,13 @@ public partial class BattleModeScript : MonoBehaviour
 
     public Character target;
 
+
+    public void ItemUsed(ref AllyCharacter a, int row) { throw new System.NotImplementedException(); }
+    public void ItemUsed(Character c, int row) { throw new System.NotImplementedException(); }
+    public void FieldRangeReset() { throw new System.NotImplementedException(); }
+    public void DamageCalculation() { throw new System.NotImplementedException(); }
+    public void BattleBefore(int a, int b) { throw new System.NotImplementedException(); }
+    public void OpenKey(int a, int b) { throw new System.NotImplementedException(); }
+    public void EnemyAutoEquipe(Character c) { throw new System.NotImplementedException(); }
+    public void EnemyBattleBefore(Character a, Character d, int row) { throw new System.NotImplementedException(); }
 }

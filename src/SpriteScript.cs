@@ -7,7 +7,7 @@ public class SpriteScript : MonoBehaviour
 {
 	public Sprite[] fieldMap = new Sprite[100];
 	public Sprite[] fieldObject = new Sprite[100];
-	public Sprite[] fieldChara = new Sprite[1024];
+	public Sprite[] fieldChara = new Sprite[1512];
 	/// <summary>
 	/// A 126 by 12 grid of character frames, filled from fieldChara by FDC.
 	/// </summary>
@@ -36,8 +36,7 @@ public class SpriteScript : MonoBehaviour
 	/// </summary>
 	public void FDC()
 	{
-		// Row i, column j reads fieldChara[i*12+j], so 126 rows use indexes 0 to 1511, beyond the
-		// 1024 entries of fieldChara.
+		// Row i, column j reads fieldChara[i*12+j], so 126 rows use indexes 0 to 1511.
 		for (int i = 0; i < fdc.GetLength(0); i++)
 			for (int j = 0; j < fdc.GetLength(1); j++)
 				fdc[i, j] = fieldChara[i*(fdc.GetLength(1))+j];
