@@ -31,7 +31,6 @@ public class Scene
         ["baAlCh"] = "bacList", ["baAlChApp"] = "bacList", ["bacCursor"] = "bacList",
     };
 
-    public readonly List<GameObject> roots = new List<GameObject>();
     public readonly List<MonoBehaviour> scripts = new List<MonoBehaviour>();
     public MainSystemScript mss;
     public MainGameScript mgs;
@@ -40,13 +39,14 @@ public class Scene
     public Scene(string dataPath)
     {
         Application.dataPath = dataPath;
+        GameObject.roots.Clear();
         MonoBehaviour.StopAllRunning();
         AudioSource.played.Clear();
         foreach (var t in new[] { typeof(MainSystemScript), typeof(MainGameScript), typeof(GUIScript), typeof(SpriteScript),
             typeof(StatusScript), typeof(InputScript), typeof(BGMSEScript), typeof(MapScript), typeof(EventScript),
             typeof(BattleModeScript), typeof(FieldModeScript), typeof(ShopScript) })
         {
-            var go = Root(new GameObject(t.Name, t));
+            var go = new GameObject(t.Name, t);
             scripts.Add((MonoBehaviour)go.GetComponent(t));
         }
         mss = Get<MainSystemScript>();
@@ -61,12 +61,6 @@ public class Scene
     }
 
     public T Get<T>() => scripts.OfType<T>().First();
-
-    GameObject Root(GameObject go)
-    {
-        roots.Add(go);
-        return go;
-    }
 
     /// <summary>Serialized fields: public, or private with [SerializeField].</summary>
     static IEnumerable<FieldInfo> Serialized(Type t)
@@ -136,7 +130,6 @@ public class Scene
                     var parents = (Component[])gui[pName];
                     var parent = p.EndsWith("[]") ? parents[i] : p.EndsWith("]") ? parents[p[p.Length - 2] - '0'] : parents[0];
                     var child = ((Component[])kv.Value)[i].transform;
-                    roots.Remove(child.gameObject);
                     child.SetParent(parent.transform);
                 }
             }
@@ -167,10 +160,9 @@ public class Scene
             else
             {
                 go = new GameObject(name, typeof(SpriteRenderer));
-                if (f.Name == "spritePrefab") { made[i] = go.transform; continue; }
+                if (f.Name == "spritePrefab") GameObject.roots.Remove(go);
                 if (f.Name == "mainCursor") { go.GetComponent<SpriteRenderer>().sprite = new Sprite("cursor"); go.SetActive(false); }
             }
-            Root(go);
             made[i] = et == typeof(Transform) || et == typeof(RectTransform) ? go.transform : go.GetComponent(et);
         }
         if (slots != null) Array.Copy(made, slots, n);
@@ -218,7 +210,7 @@ public class Scene
     public string Screen()
     {
         var sb = new StringBuilder();
-        foreach (var go in roots) Draw(go, sb);
+        foreach (var go in GameObject.roots) Draw(go, sb);
         foreach (var a in new[] { mss.bgmSuc[0], mss.bgmSuc[1] })
             if (a.isPlaying && a.volume > 0) sb.AppendLine($"music {a.clip.name} {a.volume:0.###}");
         if (AudioSource.played.Count > 0) sb.AppendLine("sound " + string.Join(" ", AudioSource.played.Select(c => c.name)));

@@ -23,7 +23,6 @@ public partial class BattleModeScript : MonoBehaviour
     public Character target;
 
 
-    public void ItemUsed(ref AllyCharacter a, int row) { throw new System.NotImplementedException(); }
     public void ItemUsed(Character c, int row) { throw new System.NotImplementedException(); }
     public void FieldRangeReset() { throw new System.NotImplementedException(); }
     public void DamageCalculation() { throw new System.NotImplementedException(); }

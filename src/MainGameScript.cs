@@ -6,7 +6,7 @@ using TMPro;
 /// <summary>
 /// ゲーム全体の状態をまとめるスクリプト．各スクリプトは mgs / mss.mgs からここへ集まる．
 /// </summary>
-public class MainGameScript : MonoBehaviour
+public partial class MainGameScript : MonoBehaviour
 {
     //メニュー共通(ref で渡すので static フィールド)
     public static int[] cNo = new int[5];              //選択番号・カーソル
@@ -225,25 +225,356 @@ public class MainGameScript : MonoBehaviour
     }
 
     //---マップ---
-    public IEnumerator ColMapLoad(int mapNo) { throw new System.NotImplementedException(); }
-    public void FieldReset() { throw new System.NotImplementedException(); }
-    public void FieldIconReset() { throw new System.NotImplementedException(); }
+    //地形の名前と回避(fieldType の番号)
+    static readonly string[] fieldNames = { "壁", "平地", "森", "丘", "砂地", "浅瀬", "道", "回復床", "毒床", "カウンター" };
+    static readonly int[] fieldInvs = { 0, 0, 20, 10, 5, -10, 0, 0, 0, 0 };
+    static readonly string[] objectNames = { "ワープ", "イベント", "宝箱", "鍵", "看板", "", "", "", "", "カウンター" };
+
+    /// <summary>
+    /// マップを読み込む．最初の yield までに曲を決め、最後に lPhase を 4 にする．
+    /// </summary>
+    public IEnumerator ColMapLoad(int mapNo)
+    {
+        //今流れている曲を覚えて、マップの曲に切り替える
+        mss.bgmBNo = System.Array.IndexOf(mss.bgmses.bgmList, mss.bgmSuc[mss.adoSNo].clip);
+        mss.maps.MapSet(mapNo);
+        MapStatus ms = mss.maps.ms;
+        mss.bgmNo = ms.bgmNo;
+        yield return null;
+
+        //地形
+        mapLengthX = ms.terrianMap.GetLength(0);
+        mapLengthY = ms.terrianMap.GetLength(1);
+        mapLoop[0] = ms.mapLoopX;
+        mapLoop[1] = ms.mapLoopY;
+        fieldType = (int[,])ms.terrianMap.Clone();
+        cFieldChaMap = new int[mapLengthX, mapLengthY];
+        cFieldObjectMap = new int[mapLengthX, mapLengthY];
+        cMoveOkMap = new bool[mapLengthX, mapLengthY];
+        flag = new bool[mapLengthX, mapLengthY];
+        cMoveEndRange = new int[mapLengthX, mapLengthY];
+        for (int i = 0; i < mapLengthX; i++)
+        {
+            for (int j = 0; j < mapLengthY; j++)
+            {
+                cFieldChaMap[i, j] = -1;
+                cFieldObjectMap[i, j] = -1;
+            }
+        }
+        fName = (string[])fieldNames.Clone();
+        fInv = (int[])fieldInvs.Clone();
+        viCo = ms.viCo;
+        viExp = ms.viExp;
+
+        //オブジェクト
+        for (int i = 0; i < ms.buildingMap.Count; i++)
+        {
+            int[] b = ms.buildingMap[i];
+            FieldObject fo = new FieldObject();
+            fo.oType = b[0];
+            fo.oSprite = b[1];
+            fo.oPosX = b[2];
+            fo.oPosY = b[3];
+            for (int k = 0; k < fo.oExNo.Length; k++) { fo.oExNo[k] = b[4 + k]; }
+            //開けた宝箱は開いたまま
+            fo.oEnable = !(fo.oType == 2 && fo.oExNo[2] >= 0 && mss.eventFlag[fo.oExNo[2]]);
+            for (int j = 0; j < fo.oObject.Length; j++)
+            {
+                fo.oObject[j] = SpriteMake(objectNames[fo.oType] + i, null);
+                fo.oObject[j].GetComponent<SpriteRenderer>().sprite = mss.sprs.fieldObject[fo.oSprite];
+            }
+            foClass.Add(fo);
+        }
+
+        //キャラクター(フィールドでは0番が自分)
+        if (!ms.mapBattle)
+        {
+            Character c = new Character();
+            bms.AllyToC(ref allyClass[0], c, 0);
+            c.cEnable = true;
+            c.cDisplay = true;
+            StatusUpdate(c);
+            CharactorMake(c);
+            fmc = c;
+        }
+        for (int i = 0; i < ms.charaMap1.Count; i++)
+        {
+            int[] m = ms.charaMap1[i];
+            Character c = new Character();
+            c.cEnable = true;
+            c.cDisplay = true;
+            c.cNo = m[0];
+            c.cJob = m[1];
+            c.cPosX = m[2];
+            c.cPosY = m[3];
+            c.cDirection = m[4];
+            c.cEventNo = m[5];
+            c.cName = mss.stas.charaS[c.cNo].cName;
+            if (c.cName == "")
+            {
+                c.cName = mss.stas.jobS[c.cJob].jName;
+            }
+            c.cSNo = mss.stas.charaS[c.cNo].cSprite;
+            if (c.cSNo < 0)
+            {
+                c.cSNo = mss.stas.jobS[c.cJob].jSprite;
+            }
+            c.ceItem[0] = -1;
+            c.cBPosX = c.cDPosX = c.cPosX;
+            c.cBPosY = c.cDPosY = c.cPosY;
+            c.cRPosX = c.cPosX + 0.5f;
+            c.cRPosY = c.cPosY + 0.5f;
+            StatusUpdate(c);
+            CharactorMake(c);
+        }
+
+        mss.fieldF = !ms.mapBattle;
+        mss.battleF = ms.mapBattle;
+        mss.prepF = ms.mapBattle;
+        mss.lPhase = 4;
+    }
+
+    //スプライトの元から1つ作る
+    Transform SpriteMake(string name, Transform parent)
+    {
+        Transform t = Instantiate(mss.spritePrefab);
+        t.name = name;
+        t.SetParent(parent);
+        t.gameObject.SetActive(parent != null);
+        return t;
+    }
+
+    //キャラクターのスプライトを作って cClass に加える
+    void CharactorMake(Character c)
+    {
+        c.cMoveRange = new int[mapLengthX, mapLengthY];
+        c.cActionRange = new int[mapLengthX, mapLengthY];
+        c.eTotalRange = new int[mapLengthX, mapLengthY];
+        c.enemyList = new List<Character>();
+        c.enemyRangeList = new List<int>();
+        for (int j = 0; j < c.cSTObject.Length; j++)
+        {
+            c.cSTObject[j] = SpriteMake(c.cName + j, null);
+            c.cSObject[j] = SpriteMake("影", c.cSTObject[j]);
+            c.cSObject[j].GetComponent<SpriteRenderer>().sprite = mss.sprs.shadow;
+            c.cSObject[j].gameObject.SetActive(false);
+            c.cCObject[j] = SpriteMake(c.cName, c.cSTObject[j]);
+            c.cTObject[j] = SpriteMake("チーム", c.cSTObject[j]);
+            c.cTObject[j].GetComponent<SpriteRenderer>().sprite = mss.sprs.team;
+            c.cTObject[j].gameObject.SetActive(false);
+            c.cEObject[j] = SpriteMake("行動済み", c.cSTObject[j]);
+            c.cEObject[j].GetComponent<SpriteRenderer>().sprite = mss.sprs.end;
+            c.cEObject[j].gameObject.SetActive(false);
+        }
+        cClass.Add(c);
+    }
+
+    /// <summary>
+    /// 前のマップのキャラクター・オブジェクト・スプライトを消す．
+    /// </summary>
+    public void FieldReset()
+    {
+        foreach (Character c in cClass)
+        {
+            foreach (Transform t in c.cSTObject) { if (t != null) { Destroy(t.gameObject); } }
+        }
+        foreach (FieldObject fo in foClass)
+        {
+            foreach (Transform t in fo.oObject) { if (t != null) { Destroy(t.gameObject); } }
+        }
+        foreach (Transform t in pScopeObject) { if (t != null) { Destroy(t.gameObject); } }
+        foreach (Transform t in eScopeObject) { if (t != null) { Destroy(t.gameObject); } }
+        foreach (Transform t in flagObject) { if (t != null) { Destroy(t.gameObject); } }
+        cClass.Clear();
+        mplcClass.Clear();
+        foClass.Clear();
+    }
+
+    /// <summary>
+    /// 範囲アイコンを隠す．
+    /// </summary>
+    public void FieldIconReset()
+    {
+        foreach (Transform t in pScopeObject) { t.gameObject.SetActive(false); }
+        foreach (Transform t in eScopeObject) { t.gameObject.SetActive(false); }
+    }
+
     public void FlagUpdate() { throw new System.NotImplementedException(); }
     public void ChoiceReset() { throw new System.NotImplementedException(); }
-    public bool CharactorMove(Character c, bool f) { throw new System.NotImplementedException(); }
-    public bool CharactorMove2(Character c, bool f) { throw new System.NotImplementedException(); }
-    public void CharactorMove3(Character leader, Character follower, int n) { throw new System.NotImplementedException(); }
-    public void ItemThrow(Character c) { throw new System.NotImplementedException(); }
-    public void ItemThrow(ref AllyCharacter a) { throw new System.NotImplementedException(); }
+
+    //ループする軸では端をまたぐ
+    int LoopX(int x) { return mapLoop[0] ? (x + mapLengthX) % mapLengthX : x; }
+    int LoopY(int y) { return mapLoop[1] ? (y + mapLengthY) % mapLengthY : y; }
+
+    /// <summary>
+    /// フィールドの歩行．cPos は移動済み．cBPos から moveLag フレームで滑らせ、着いたら true．
+    /// </summary>
+    public bool CharactorMove(Character c, bool f)
+    {
+        fms.movingTime++;
+        int dx = c.cPosX - c.cBPosX;
+        int dy = c.cPosY - c.cBPosY;
+        //端をまたいだ時は1マスに直す
+        if (dx > 1) { dx -= mapLengthX; } else if (dx < -1) { dx += mapLengthX; }
+        if (dy > 1) { dy -= mapLengthY; } else if (dy < -1) { dy += mapLengthY; }
+        return Slide(c, c.cPosX - dx, c.cPosY - dy, dx, dy, ref fms.movingTime);
+    }
+
+    /// <summary>
+    /// イベントと戦闘の歩行．cMPow の方向へ1マス進み、終わったら true．f なら動き始めに行き先を埋める．
+    /// </summary>
+    public bool CharactorMove2(Character c, bool f)
+    {
+        if (c.movingTime == 0)
+        {
+            c.cPosX = LoopX(c.cPosX + c.cMPowX);
+            c.cPosY = LoopY(c.cPosY + c.cMPowY);
+            if (f)
+            {
+                cFieldChaMap[c.cPosX, c.cPosY] = cClass.IndexOf(c);
+            }
+        }
+        c.movingTime++;
+        return Slide(c, c.cPosX - c.cMPowX, c.cPosY - c.cMPowY, c.cMPowX, c.cMPowY, ref c.movingTime);
+    }
+
+    //(sx, sy) から (dx, dy) だけ進む途中の表示位置
+    bool Slide(Character c, int sx, int sy, int dx, int dy, ref int time)
+    {
+        float t = (float)time / fms.moveLag;
+        c.cRPosX = sx + 0.5f + dx * t;
+        c.cRPosY = sy + 0.5f + dy * t;
+        if (time < fms.moveLag)
+        {
+            return false;
+        }
+        time = 0;
+        c.cRPosX = c.cPosX + 0.5f;
+        c.cRPosY = c.cPosY + 0.5f;
+        return true;
+    }
+
+    /// <summary>
+    /// 後ろについて歩く．leader が歩き出したら、leader のいたマスへ follower も1マス進む．
+    /// </summary>
+    public void CharactorMove3(Character leader, Character follower, int n)
+    {
+        if (leader.movingTime == 1)
+        {
+            int tx = LoopX(leader.cPosX - leader.cMPowX);
+            int ty = LoopY(leader.cPosY - leader.cMPowY);
+            follower.cMPowX = Mathf.Clamp(tx - follower.cPosX, -1, 1);
+            follower.cMPowY = Mathf.Clamp(ty - follower.cPosY, -1, 1);
+            follower.cDirection = follower.cMPowY < 0 ? 0 : follower.cMPowX < 0 ? 1 : follower.cMPowX > 0 ? 2 : 3;
+            follower.cPosX = tx;
+            follower.cPosY = ty;
+        }
+        int time = leader.movingTime == 0 ? fms.moveLag : leader.movingTime;
+        Slide(follower, follower.cPosX - follower.cMPowX, follower.cPosY - follower.cMPowY, follower.cMPowX, follower.cMPowY, ref time);
+    }
+
+    //捨てる画面のカーソル
+    int throwTop, throwRow;
+
+    /// <summary>
+    /// 持ち物がいっぱいの間、毎フレーム呼ばれる．1行選んで捨てる．
+    /// </summary>
+    public void ItemThrow(Character c)
+    {
+        int lag = 1;
+        ItemListUI(c, 0, ref throwTop, ref throwRow, 0, ref lag);
+        if (ThrowInput())
+        {
+            c.cpItem[throwTop + throwRow, 1] = 0;
+            ItemSort(c);
+            throwTop = throwRow = 0;
+        }
+    }
+
+    public void ItemThrow(ref AllyCharacter a)
+    {
+        int lag = 1;
+        ItemListUI(ref a, 0, ref throwTop, ref throwRow, 0, ref lag);
+        if (ThrowInput())
+        {
+            a.cpItem[throwTop + throwRow, 1] = 0;
+            ItemSort(ref a);
+            throwTop = throwRow = 0;
+        }
+    }
+
+    bool ThrowInput()
+    {
+        mss.guis.smallObject.gameObject.SetActive(true);
+        mss.guis.smallText.text = "持ち物がいっぱいです。\n捨てるアイテムを選んでください。\nCキー:捨てる";
+        if (mss.inps.keyDown[1])
+        {
+            mss.seSuc.PlayOneShot(mss.bgmses.seList[(int)SEList.CursuerDecision], mss.bgmses.seVol[(int)SEList.CursuerDecision]);
+            return true;
+        }
+        return false;
+    }
 
     //---メニュー---
-    public void MenuCommand(ref List<object[]> command) { throw new System.NotImplementedException(); }
-    public void MenuCursor(ref List<object[]> command, ref int no) { throw new System.NotImplementedException(); }
-    public void ItemListUI(Character c, int panel, ref int top, ref int row, int active, ref int lag) { throw new System.NotImplementedException(); }
-    public void ItemListUI(ref AllyCharacter a, int panel, ref int top, ref int row, int active, ref int lag) { throw new System.NotImplementedException(); }
-    public void ShopItemListUI(int panel, ref int top, ref int row, int active, ref int lag) { throw new System.NotImplementedException(); }
-    public void StatusDisplay(Character c, ref int x, ref int y, ref int z, ref int lag) { throw new System.NotImplementedException(); }
-    public void StatusDisplay(ref AllyCharacter a, ref int x, ref int y, ref int z, ref int lag) { throw new System.NotImplementedException(); }
-    public void BigStatusUIUpdate(Character c) { throw new System.NotImplementedException(); }
-    public void BigStatusUIUpdate(ref AllyCharacter a) { throw new System.NotImplementedException(); }
+    /// <summary>
+    /// 持ち物リスト(名前・回数・装備マーク)．panel == active の時だけカーソルが動く(lag -1 は表示のみ)．
+    /// </summary>
+    public void ItemListUI(Character c, int panel, ref int top, ref int row, int active, ref int lag)
+    {
+        ItemRows(c.cName, c.cpItem, c.ceItem[0], panel, ref top, ref row, active, lag);
+    }
+
+    public void ItemListUI(ref AllyCharacter a, int panel, ref int top, ref int row, int active, ref int lag)
+    {
+        ItemRows(a.cName, a.cpItem, a.ceItem[0], panel, ref top, ref row, active, lag);
+    }
+
+    void ItemRows(string name, int[,] cpItem, int equip, int panel, ref int top, ref int row, int active, int lag)
+    {
+        int mass = 0;
+        while (mass < cpItem.GetLength(0) && cpItem[mass, 0] > 0) { mass++; }
+        string[] lines = new string[cpItem.GetLength(0)];
+        for (int i = 0; i < lines.Length; i++)
+        {
+            lines[i] = cpItem[i, 0] > 0 ? (i == equip ? "E " : "  ") + mss.stas.itemS[cpItem[i, 0]].iName + "  " + cpItem[i, 1] : "";
+        }
+        ListUI(name, lines, mass, panel, ref top, ref row, active, lag);
+        if (panel == active && top + row < mass)
+        {
+            mss.guis.descriptionObject.gameObject.SetActive(true);
+            mss.guis.descriptionText.text = mss.stas.itemS[cpItem[top + row, 0]].iExplanation;
+        }
+    }
+
+    //5行のリストを描いて、上下で動かす(top + row は 0…mass-1)
+    void ListUI(string name, string[] lines, int mass, int panel, ref int top, ref int row, int active, int lag)
+    {
+        GUIScript g = mss.guis;
+        if (panel == active && lag != -1)
+        {
+            if (mss.inps.upKeyDown)
+            {
+                if (row > 0) { row--; } else if (top > 0) { top--; }
+                mss.seSuc.PlayOneShot(mss.bgmses.seList[(int)SEList.CursuerMove], mss.bgmses.seVol[(int)SEList.CursuerMove]);
+            }
+            else if (mss.inps.downKeyDown && top + row < mass - 1)
+            {
+                if (row < g.itemUI.GetLength(1) - 1) { row++; } else { top++; }
+                mss.seSuc.PlayOneShot(mss.bgmses.seList[(int)SEList.CursuerMove], mss.bgmses.seVol[(int)SEList.CursuerMove]);
+            }
+        }
+        top = Mathf.Clamp(top, 0, Mathf.Clamp(mass - g.itemUI.GetLength(1), 0, lines.Length));
+        row = Mathf.Clamp(row, 0, Mathf.Clamp(mass - 1 - top, 0, g.itemUI.GetLength(1) - 1));
+        g.itemOject[panel].gameObject.SetActive(true);
+        g.itemName[panel].text = name;
+        for (int i = 0; i < g.itemUI.GetLength(1); i++)
+        {
+            g.itemUI[panel, i].gameObject.SetActive(true);
+            g.itemText[panel, i].text = top + i < lines.Length ? lines[top + i] : "";
+        }
+        g.itemChoice[panel].gameObject.SetActive(panel == active);
+        g.itemChoice[panel].GetComponent<RectTransform>().anchoredPosition = new Vector2(-150, 80 - 40 * row);
+        g.itemUpOject[panel].gameObject.SetActive(top > 0);
+        g.itemDownOject[panel].gameObject.SetActive(top + g.itemUI.GetLength(1) < mass);
+    }
 }

@@ -23,12 +23,16 @@ namespace UnityEngine
             var go = obj as GameObject ?? (obj as Component)?.gameObject;
             if (go == null) return;
             go.transform.SetParent(null);
+            GameObject.roots.Remove(go);
             go.destroyed = true;
         }
     }
 
     public class GameObject : Object
     {
+        /// <summary>The scene's top-level objects, in the order they came.</summary>
+        public static readonly List<GameObject> roots = new List<GameObject>();
+
         readonly List<Component> components = new List<Component>();
         bool active = true;
         internal bool destroyed;
@@ -36,6 +40,7 @@ namespace UnityEngine
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
+            roots.Add(this);
             bool rect = Array.IndexOf(types, typeof(RectTransform)) >= 0;
             Add(rect ? new RectTransform() : new Transform());
             foreach (var t in types)
@@ -66,6 +71,7 @@ namespace UnityEngine
         {
             var go = new GameObject { name = name, active = active };
             foreach (var c in components) go.Add(c.Copy());
+            roots.Add(go);
             go.transform.SetParent(parent);
             foreach (var child in transform.children) child.gameObject.Clone(go.transform);
             return go;
@@ -153,9 +159,11 @@ namespace UnityEngine
 
         public void SetParent(Transform p)
         {
-            parent?.children.Remove(this);
+            if (parent == null) GameObject.roots.Remove(gameObject);
+            else parent.children.Remove(this);
             parent = p;
-            p?.children.Add(this);
+            if (p == null) GameObject.roots.Add(gameObject);
+            else p.children.Add(this);
         }
 
         /// <summary>Direct children only, by name.</summary>

@@ -17,4 +17,47 @@ public static class Play
     }
 
     public static string Dir(Scene s) => Application.dataPath;
+
+    /// <summary>New Game, the opening read to its end.</summary>
+    public static Scene NewGame(string dir = null)
+    {
+        var s = New(dir);
+        s.Press(KeyCode.C);
+        s.Wait(30);
+        Read(s);
+        return s;
+    }
+
+    /// <summary>Presses C until the event ends (at most n presses).</summary>
+    public static void Read(Scene s, int n = 40)
+    {
+        for (int i = 0; i < n && s.mss.eventF; i++)
+        {
+            s.Press(KeyCode.C);
+            s.Wait(3);
+        }
+    }
+
+    /// <summary>Puts the player on a map as the events do, and waits for the load.</summary>
+    public static void Load(Scene s, int map, int x, int y, int dir = 0)
+    {
+        s.mgs.mapNo = map;
+        s.mgs.pPosX = x;
+        s.mgs.pPosY = y;
+        s.mgs.pDirection = dir;
+        s.mss.mapLoad = true;
+        s.Wait(20);
+    }
+
+    /// <summary>One tile step (or a turn) per key.</summary>
+    public static void Walk(Scene s, params KeyCode[] keys)
+    {
+        foreach (var k in keys)
+        {
+            s.Frame(k);
+            s.Wait(9);
+        }
+    }
+
+    public static (int, int) At(Scene s) => (s.mgs.fmc.cPosX, s.mgs.fmc.cPosY);
 }
