@@ -286,9 +286,13 @@ public partial class MainGameScript : MonoBehaviour
             foClass.Add(fo);
         }
 
-        //キャラクター(フィールドでは0番が自分)
-        if (!ms.mapBattle)
+        if (ms.mapBattle)
         {
+            BattleMapLoad(ms);
+        }
+        else
+        {
+            //キャラクター(フィールドでは0番が自分)
             Character c = new Character();
             bms.AllyToC(ref allyClass[0], c, 0);
             c.cEnable = true;
@@ -296,42 +300,49 @@ public partial class MainGameScript : MonoBehaviour
             StatusUpdate(c);
             CharactorMake(c);
             fmc = c;
-        }
-        for (int i = 0; i < ms.charaMap1.Count; i++)
-        {
-            int[] m = ms.charaMap1[i];
-            Character c = new Character();
-            c.cEnable = true;
-            c.cDisplay = true;
-            c.cNo = m[0];
-            c.cJob = m[1];
-            c.cPosX = m[2];
-            c.cPosY = m[3];
-            c.cDirection = m[4];
-            c.cEventNo = m[5];
-            c.cName = mss.stas.charaS[c.cNo].cName;
-            if (c.cName == "")
+            for (int i = 0; i < ms.charaMap1.Count; i++)
             {
-                c.cName = mss.stas.jobS[c.cJob].jName;
+                CharactorMake(MapCharactor(ms.charaMap1[i]));
             }
-            c.cSNo = mss.stas.charaS[c.cNo].cSprite;
-            if (c.cSNo < 0)
-            {
-                c.cSNo = mss.stas.jobS[c.cJob].jSprite;
-            }
-            c.ceItem[0] = -1;
-            c.cBPosX = c.cDPosX = c.cPosX;
-            c.cBPosY = c.cDPosY = c.cPosY;
-            c.cRPosX = c.cPosX + 0.5f;
-            c.cRPosY = c.cPosY + 0.5f;
-            StatusUpdate(c);
-            CharactorMake(c);
         }
 
         mss.fieldF = !ms.mapBattle;
         mss.battleF = ms.mapBattle;
         mss.prepF = ms.mapBattle;
         mss.lPhase = 4;
+    }
+
+    /// <summary>
+    /// マップの人 {cNo, cJob, x, y, 向き, sENo} を作る．
+    /// </summary>
+    Character MapCharactor(int[] m)
+    {
+        Character c = new Character();
+        c.cEnable = true;
+        c.cDisplay = true;
+        c.cNo = m[0];
+        c.cJob = m[1];
+        c.cPosX = m[2];
+        c.cPosY = m[3];
+        c.cDirection = m[4];
+        c.cEventNo = m[5];
+        c.cName = mss.stas.charaS[c.cNo].cName;
+        if (c.cName == "")
+        {
+            c.cName = mss.stas.jobS[c.cJob].jName;
+        }
+        c.cSNo = mss.stas.charaS[c.cNo].cSprite;
+        if (c.cSNo < 0)
+        {
+            c.cSNo = mss.stas.jobS[c.cJob].jSprite;
+        }
+        c.ceItem[0] = -1;
+        c.cBPosX = c.cDPosX = c.cPosX;
+        c.cBPosY = c.cDPosY = c.cPosY;
+        c.cRPosX = c.cPosX + 0.5f;
+        c.cRPosY = c.cPosY + 0.5f;
+        StatusUpdate(c);
+        return c;
     }
 
     //スプライトの元から1つ作る
@@ -399,8 +410,6 @@ public partial class MainGameScript : MonoBehaviour
         foreach (Transform t in eScopeObject) { t.gameObject.SetActive(false); }
     }
 
-    public void FlagUpdate() { throw new System.NotImplementedException(); }
-    public void ChoiceReset() { throw new System.NotImplementedException(); }
 
     //ループする軸では端をまたぐ
     int LoopX(int x) { return mapLoop[0] ? (x + mapLengthX) % mapLengthX : x; }

@@ -25,7 +25,8 @@ namespace UnityEngine
         public static readonly List<AudioClip> played = new List<AudioClip>();
 
         public AudioClip clip;
-        public float volume = 1;
+        float vol = 1;
+        public float volume { get => vol; set => vol = Mathf.Clamp(value, 0f, 1f); }
         public bool isPlaying { get; private set; }
 
         public void Play()

@@ -94,7 +94,7 @@ namespace UnityEngine
 
     public sealed class Coroutine
     {
-        internal readonly Stack<IEnumerator> steps = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal bool done;
     }
 
@@ -105,8 +105,7 @@ namespace UnityEngine
         /// <summary>Runs the routine to its first yield now; the host steps it once a frame after that.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            var co = new Coroutine();
-            co.steps.Push(routine);
+            var co = new Coroutine { routine = routine };
             Step(co);
             if (!co.done) running.Add(co);
             return co;
@@ -131,14 +130,7 @@ namespace UnityEngine
 
         static void Step(Coroutine co)
         {
-            while (co.steps.Count > 0)
-            {
-                var top = co.steps.Peek();
-                if (!top.MoveNext()) { co.steps.Pop(); continue; }
-                if (top.Current is IEnumerator nested) { co.steps.Push(nested); continue; }
-                return;
-            }
-            co.done = true;
+            if (!co.routine.MoveNext()) co.done = true;
         }
     }
 

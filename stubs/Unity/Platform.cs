@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine: keyboard input fed by the host, the application, screen, log and JsonUtility.
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text.Json;
+using System.Text.Json.Serialization.Metadata;
 
 namespace UnityEngine
 {
@@ -43,7 +45,18 @@ namespace UnityEngine
     /// <summary>Public fields only, handed on to System.Text.Json.</summary>
     public static class JsonUtility
     {
-        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, IgnoreReadOnlyProperties = true };
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions
+        {
+            IncludeFields = true,
+            TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { FieldsOnly } },
+        };
+
+        static void FieldsOnly(JsonTypeInfo info)
+        {
+            if (info.Kind != JsonTypeInfoKind.Object) return;
+            for (int i = info.Properties.Count - 1; i >= 0; i--)
+                if (info.Properties[i].AttributeProvider is PropertyInfo) info.Properties.RemoveAt(i);
+        }
 
         public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);

@@ -203,7 +203,12 @@ public class MenuTests : System.IDisposable
         // row 4: 24 急所回避 25 装備 26 スキル一覧, then the skill slots 27.. at x = 3..8
         Assert.True(g.statusChoice[29].gameObject.activeSelf);
         Assert.StartsWith("スキル枠3：なし", g.descriptionText.text);
-        Keys(s, L, L);
+        Keys(s, R, R, R);
+        Assert.True(g.statusChoice[32].gameObject.activeSelf);
+        Keys(s, R);
+        Assert.True(g.statusChoice[24].gameObject.activeSelf);
+        Assert.StartsWith("急所回避率", g.descriptionText.text);
+        Keys(s, L, L, L, L, L, L);
         Assert.True(g.statusChoice[27].gameObject.activeSelf);
         Assert.StartsWith("解錠 Lv1", g.descriptionText.text);
         Keys(s, U);
@@ -280,7 +285,9 @@ public class MenuTests : System.IDisposable
         // the last use heals up to the maximum only, and empties the row
         a.cpItem[0, 1] = 1;
         a.cHP = 20;
-        Keys(s, C, C, C);
+        Keys(s, C, C);
+        Assert.Equal("カイルは薬草を使った。\nHPが4回復した。\nCキー:閉じる", Small(s));
+        s.Press(C);
         Assert.Equal(24, a.cHP);
         Assert.Equal(0, a.cItemMass);
         Assert.Equal(0, a.cpItem[0, 0]);
