@@ -91,6 +91,7 @@ public partial class BattleModeScript : MonoBehaviour
             // The index into fName and fInv comes from the cell's field type; if that lookup
             // throws, the map name is shown instead, so a cell with no valid terrain entry still
             // gives the bar some text.
+            mgs.mss.guis.fieldType.gameObject.SetActive(true);
             try
             {
                 mgs.mss.guis.fieldText.text = mgs.fName[mgs.fieldType[mgs.curPosX, mgs.curPosY]] + "：回避率" + mgs.fInv[mgs.fieldType[mgs.curPosX, mgs.curPosY]].ToString();
@@ -112,6 +113,7 @@ public partial class BattleModeScript : MonoBehaviour
             MainGameScript.inputlag++;
             mgs.StatusDisplay(sCharacter, ref x, ref y, ref z, ref MainGameScript.inputlag);
 
+            mgs.mss.guis.fieldType.gameObject.SetActive(true);
             try
             {
                 mgs.mss.guis.fieldText.text = mgs.fName[mgs.fieldType[mgs.curPosX, mgs.curPosY]] + "：回避率" + mgs.fInv[mgs.fieldType[mgs.curPosX, mgs.curPosY]].ToString();
@@ -335,6 +337,7 @@ public partial class BattleModeScript : MonoBehaviour
             MainGameScript.inputlag++;
             CursorMove(ref MainGameScript.inputlag);
 
+            mgs.mss.guis.fieldType.gameObject.SetActive(true);
             try
             {
                 mgs.mss.guis.fieldText.text = mgs.fName[mgs.fieldType[mgs.curPosX, mgs.curPosY]] + "：回避率" + mgs.fInv[mgs.fieldType[mgs.curPosX, mgs.curPosY]].ToString();
@@ -392,6 +395,7 @@ public partial class BattleModeScript : MonoBehaviour
             MainGameScript.inputlag++;
             CursorMove(ref MainGameScript.inputlag);
 
+            mgs.mss.guis.fieldType.gameObject.SetActive(true);
             try
             {
                 mgs.mss.guis.fieldText.text = mgs.fName[mgs.fieldType[mgs.curPosX, mgs.curPosY]] + "：回避率" + mgs.fInv[mgs.fieldType[mgs.curPosX, mgs.curPosY]].ToString();

@@ -374,9 +374,7 @@ public partial class BattleModeScript : MonoBehaviour
         ref AllyCharacter ac = ref mgs.allyClass[mgs.mss.maps.ms.pLockMap[i][0]];
         List<Character> game = mgs.mplcClass;
         int ngmplcClass = game.Count - 1;
-        // The full copy goes into the last mplcClass entry, not entry i; the fields set below go
-        // into entry i.
-        AllyToC(ref ac, mgs.mplcClass[ngmplcClass], mgs.mss.maps.ms.pLockMap[i][0]);
+        AllyToC(ref ac, mgs.mplcClass[i], mgs.mss.maps.ms.pLockMap[i][0]);
         // The member is marked cBLock so that AllAToC will not place it a second time as a free
         // unit.
         mgs.allyClass[mgs.mss.maps.ms.pLockMap[i][0]].cBLock = true;

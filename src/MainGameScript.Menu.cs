@@ -82,7 +82,8 @@ public partial class MainGameScript
             command.Add(new object[] { 8, "交換", true });
         }
         command.Add(new object[] { 9, "待機", true });
-        if (viCo == 2)
+        //脱出(脱出マップか、まだ仲間が残る時)
+        if (viCo == 2 || bms.memberMass[0] > 1)
         {
             command.Add(new object[] { 20, "脱出", true });
         }
@@ -223,7 +224,7 @@ public partial class MainGameScript
     //  y2: 12 魔攻 13 魔防 14 移動 15 命中 16 回避 17 急所
     //  y3: 18~23 装備できる武器の種類(ecipeList 0~5: 短剣 剣 斧 槍 弓 杖)
     //  y4: 24 急所回避 25 装備 26 スキル一覧 27~32 スキル枠0~5(x = 3 + 枠)．33 は使わない
-    //セル番号 = y < 4 ? y * 6 + x : 24 + x
+    //セル番号 = y * 6 + x
     const int statusRows = 5;
     static readonly int[] cellStat = { -1, -1, 13, 14, 15, 16, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, -1, -1, -1, -1, -1, -1, 12, 17, -1 };
 
@@ -411,7 +412,7 @@ public partial class MainGameScript
         }
         y = Mathf.Clamp(y, 0, statusRows - 1);
         x = Mathf.Clamp(x, 0, StatusRowWidth(y) - 1);
-        z = y < 4 ? y * 6 + x : 24 + x;
+        z = y * 6 + x;
         mss.guis.statusChoice[z].gameObject.SetActive(true);
         mss.guis.descriptionObject.gameObject.SetActive(true);
         mss.guis.descriptionText.text = CellText(v, z);

@@ -396,6 +396,9 @@ public partial class MainGameScript : MonoBehaviour
         foreach (Transform t in pScopeObject) { if (t != null) { Destroy(t.gameObject); } }
         foreach (Transform t in eScopeObject) { if (t != null) { Destroy(t.gameObject); } }
         foreach (Transform t in flagObject) { if (t != null) { Destroy(t.gameObject); } }
+        pScopeObject = new Transform[0, 0, 0];
+        eScopeObject = new Transform[0, 0, 0];
+        flagObject = new Transform[0, 0, 0];
         cClass.Clear();
         mplcClass.Clear();
         foClass.Clear();

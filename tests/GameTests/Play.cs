@@ -10,6 +10,12 @@ public static class Play
     public static Scene New(string dir = null)
     {
         dir ??= Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        //the menu state is static: clear it as a fresh start of the program has it
+        Array.Clear(MainGameScript.cNo);
+        Array.Clear(MainGameScript.cCheck);
+        Array.Clear(MainGameScript.ah);
+        Array.Clear(MainGameScript.cAcseesNo);
+        MainGameScript.inputlag = 0;
         var scene = new Scene(dir);
         scene.Start();
         scene.Wait(2);
