@@ -255,6 +255,20 @@ public class AttackTests
     }
 
     [Fact]
+    public void SearchingTheChestInBattleGivesItsItemAndEndsTheAction()
+    {
+        var s = Battle(31);
+        var hero = Hero(s);
+        Put(hero, 13, 9);
+        Select(s, hero);
+        Command(s, 3);
+        Assert.Contains("カイルは / 上聖水を手に入れた。", Settle(s));
+        Assert.Equal((112, 2), (hero.cpItem[3, 0], hero.cpItem[3, 1]));
+        Assert.True(s.mss.eventFlag[152]);
+        Assert.True(hero.cActed);
+    }
+
+    [Fact]
     public void ABattleItemHealsAndEndsTheActionButAWeaponIsRefused()
     {
         var s = Battle(31);
