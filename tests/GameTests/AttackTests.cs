@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>Battles, part 2: attacks, the CPU's attacks and items, unlocking, battle items, victory and defeat, played through the scene.</summary>
 public class AttackTests
@@ -33,16 +34,6 @@ public class AttackTests
     static List<Character> Enemies(Scene s) => s.mgs.cClass.Where(c => c.cAlly == 1).ToList();
 
     /// <summary>Moves the command cursor to the command with this id and confirms it.</summary>
-    static void Command(Scene s, int id)
-    {
-        var list = new List<object[]>();
-        s.mgs.MenuCommand(ref list);
-        int to = list.FindIndex(c => (int)c[0] == id);
-        Assert.True(to >= 0, "no command " + id);
-        for (int at = MainGameScript.ah[0] + MainGameScript.ah[1]; at < to; at++) s.Press(D);
-        s.Press(C);
-    }
-
     static void Put(Character c, int x, int y)
     {
         (c.cPosX, c.cPosY) = (x, y);

@@ -2,23 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>Battles, part 1: the battle maps, preparation, the player's turn, EndPhase and the CPU's moves, played through the scene.</summary>
-public class BattleTests : System.IDisposable
+public class BattleTests
 {
     const KeyCode C = KeyCode.C, Z = KeyCode.Z, X = KeyCode.X, U = KeyCode.UpArrow, D = KeyCode.DownArrow, L = KeyCode.LeftArrow, R = KeyCode.RightArrow;
-
-    /// <summary>The menu state is static: clear it as a fresh start of the program would have it.</summary>
-    static void ResetMenu()
-    {
-        System.Array.Clear(MainGameScript.cNo);
-        System.Array.Clear(MainGameScript.cCheck);
-        System.Array.Clear(MainGameScript.ah);
-        System.Array.Clear(MainGameScript.cAcseesNo);
-        MainGameScript.inputlag = 0;
-    }
-
-    public void Dispose() => ResetMenu();
 
     /// <summary>Adds ally i (character cNo, job, one weapon) as the recruiting events do.</summary>
     static void Recruit(Scene s, int i, int cNo, int job, int weapon)
@@ -46,7 +35,6 @@ public class BattleTests : System.IDisposable
     /// <summary>New game with `allies` party members, loaded onto a battle map as the events do: preparation is up.</summary>
     static Scene Prep(int map, int allies = 1)
     {
-        ResetMenu();
         var s = Play.NewGame();
         int[][] more = { new[] { 52, 1, 22 }, new[] { 78, 4, 51 }, new[] { 9, 9, 12 } };
         for (int i = 1; i < allies; i++) Recruit(s, i, more[i - 1][0], more[i - 1][1], more[i - 1][2]);
@@ -72,19 +60,6 @@ public class BattleTests : System.IDisposable
         Assert.Contains("1ターン目\nプレイヤーのターンです", Small(s));
         s.Press(C);
         return s;
-    }
-
-    /// <summary>Moves the command cursor to the command with this id and confirms it.</summary>
-    static void Command(Scene s, int id)
-    {
-        var list = new List<object[]>();
-        s.mgs.MenuCommand(ref list);
-        int to = list.FindIndex(c => (int)c[0] == id);
-        Assert.True(to >= 0, "no command " + id);
-        int at = MainGameScript.ah[0] + MainGameScript.ah[1];
-        for (; at < to; at++) s.Press(D);
-        for (; at > to; at--) s.Press(U);
-        s.Press(C);
     }
 
     static bool Has(Scene s, int id)
@@ -113,15 +88,6 @@ public class BattleTests : System.IDisposable
         return s.mgs.cho[0];
     }
 
-    static string Small(Scene s) => s.mss.guis.smallText.text;
-
-    static string Sounds()
-    {
-        string r = string.Join(" ", AudioSource.played.Select(c => c.name));
-        AudioSource.played.Clear();
-        return r;
-    }
-
     static int Lit(Scene s, string name) => s.Screen().Split('\n').Count(l => l.StartsWith(name + " "));
 
     static (int, int) At(Character c) => (c.cPosX, c.cPosY);
@@ -131,7 +97,6 @@ public class BattleTests : System.IDisposable
     [Fact]
     public void TheForestSpotStartsBattle31WithItsMusic()
     {
-        ResetMenu();
         var s = Play.NewGame();
         Play.Load(s, 1, 1, 4, 3);
         Play.Walk(s, U);
@@ -151,7 +116,6 @@ public class BattleTests : System.IDisposable
     [InlineData(18, 4, 3, 4, 54, 9, 2753)]
     public void ThePromptsPickTheMapByTheWayYouCame(int x, int y, int dir, int presses, int map, int bgm, int taunt)
     {
-        ResetMenu();
         var s = Play.NewGame();
         Play.Load(s, 1, x, y, dir);
         for (int i = 0; i < presses; i++)

@@ -2,28 +2,16 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>The field menu (X), its screens, saving, and the shop, played through the scene.</summary>
-public class MenuTests : System.IDisposable
+public class MenuTests
 {
     const KeyCode C = KeyCode.C, Z = KeyCode.Z, X = KeyCode.X, U = KeyCode.UpArrow, D = KeyCode.DownArrow, L = KeyCode.LeftArrow, R = KeyCode.RightArrow;
-
-    /// <summary>The menu state is static: clear it as a fresh start of the program would have it.</summary>
-    static void ResetMenu()
-    {
-        System.Array.Clear(MainGameScript.cNo);
-        System.Array.Clear(MainGameScript.cCheck);
-        System.Array.Clear(MainGameScript.ah);
-        System.Array.Clear(MainGameScript.cAcseesNo);
-        MainGameScript.inputlag = 0;
-    }
-
-    public void Dispose() => ResetMenu();
 
     /// <summary>New game, standing in the village; the opening talk is skipped.</summary>
     static Scene Field(string dir = null)
     {
-        ResetMenu();
         var s = Play.New(dir);
         s.Frame(C);
         s.mss.eventF = false;
@@ -36,17 +24,6 @@ public class MenuTests : System.IDisposable
     {
         foreach (var k in keys) s.Press(k);
     }
-
-    static string Small(Scene s) => s.mss.guis.smallText.text;
-
-    static string Sounds()
-    {
-        string r = string.Join(" ", AudioSource.played.Select(c => c.name));
-        AudioSource.played.Clear();
-        return r;
-    }
-
-    static float Y(Transform t) => ((RectTransform)t).anchoredPosition.y;
 
     /// <summary>Puts an item in an ally's bag as the game does (staging row 9, then sort).</summary>
     static void Give(Scene s, int ally, int item, int uses)
@@ -130,7 +107,6 @@ public class MenuTests : System.IDisposable
     [Fact]
     public void MenuWrapsAndScrollsALongList()
     {
-        ResetMenu();
         var s = Play.New();
         var g = s.mss.guis;
         s.mss.battleF = s.mss.prepF = true;
@@ -384,7 +360,6 @@ public class MenuTests : System.IDisposable
         s.Press(C);
         Assert.False(MainGameScript.cCheck[0]);
 
-        ResetMenu();
         var t = Play.New(Play.Dir(s));
         t.Press(D);
         t.Frame(C);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -66,4 +68,29 @@ public static class Play
     }
 
     public static (int, int) At(Scene s) => (s.mgs.fmc.cPosX, s.mgs.fmc.cPosY);
+
+    /// <summary>Moves the command cursor to the command with this id and confirms it.</summary>
+    public static void Command(Scene s, int id)
+    {
+        var list = new List<object[]>();
+        s.mgs.MenuCommand(ref list);
+        int to = list.FindIndex(c => (int)c[0] == id);
+        Xunit.Assert.True(to >= 0, "no command " + id);
+        int at = MainGameScript.ah[0] + MainGameScript.ah[1];
+        for (; at < to; at++) s.Press(KeyCode.DownArrow);
+        for (; at > to; at--) s.Press(KeyCode.UpArrow);
+        s.Press(KeyCode.C);
+    }
+
+    public static string Small(Scene s) => s.mss.guis.smallText.text;
+
+    /// <summary>The sounds played since the last call.</summary>
+    public static string Sounds()
+    {
+        string r = string.Join(" ", AudioSource.played.Select(c => c.name));
+        AudioSource.played.Clear();
+        return r;
+    }
+
+    public static float Y(Transform t) => ((RectTransform)t).anchoredPosition.y;
 }

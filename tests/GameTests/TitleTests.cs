@@ -3,11 +3,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
+using static Play;
 
 public class TitleTests
 {
-    static float Y(Transform t) => ((RectTransform)t).anchoredPosition.y;
-
     [Fact]
     public void TitleCursorWrapsAndOptionsOpen()
     {
