@@ -26,18 +26,22 @@ class Program
         {
             line = line.Trim();
             if (line.StartsWith("#")) continue;
+            if (line == "") scene.Wait(Settle);
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < words.Length; i++)
             {
                 if (words[i] == "wait" && i + 1 < words.Length) { scene.Wait(int.Parse(words[++i])); continue; }
                 string[] hold = words[i].Split('*');
                 var held = new List<KeyCode>();
-                foreach (var k in hold[0].Split('+')) held.Add(keys[k]);
+                foreach (var k in hold[0].Split('+'))
+                {
+                    if (keys.TryGetValue(k, out var code)) held.Add(code);
+                    else Console.Error.WriteLine("unknown key: " + k);
+                }
                 int n = hold.Length > 1 ? int.Parse(hold[1]) : 1;
                 for (int f = 0; f < n; f++) scene.Frame(held.ToArray());
-                scene.Frame();
+                scene.Wait(Settle);
             }
-            scene.Wait(Settle);
             Console.WriteLine($"--- {line} (frame {scene.frame})");
             Console.Write(scene.Screen());
         }

@@ -212,7 +212,7 @@ public class Scene
         var sb = new StringBuilder();
         foreach (var go in GameObject.roots) Draw(go, sb);
         foreach (var a in new[] { mss.bgmSuc[0], mss.bgmSuc[1] })
-            if (a.isPlaying && a.volume > 0) sb.AppendLine($"music {a.clip.name} {a.volume:0.###}");
+            if (a.isPlaying && a.volume >= 0.0005f) sb.AppendLine($"music {a.clip.name} {a.volume:0.###}");
         if (AudioSource.played.Count > 0) sb.AppendLine("sound " + string.Join(" ", AudioSource.played.Select(c => c.name)));
         AudioSource.played.Clear();
         return sb.ToString();
