@@ -211,6 +211,7 @@ public class Scene
     {
         var sb = new StringBuilder();
         foreach (var go in GameObject.roots) Draw(go, sb);
+        sb.AppendLine("camera " + (Vector2)mss.mCamera.position);
         foreach (var a in new[] { mss.bgmSuc[0], mss.bgmSuc[1] })
             if (a.isPlaying && a.volume >= 0.0005f) sb.AppendLine($"music {a.clip.name} {a.volume:0.###}");
         if (AudioSource.played.Count > 0) sb.AppendLine("sound " + string.Join(" ", AudioSource.played.Select(c => c.name)));
