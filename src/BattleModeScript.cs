@@ -737,6 +737,7 @@ public partial class BattleModeScript : MonoBehaviour
             if (used)
             {
                 mgs.ItemSort(c);
+                AreaHeal(c, mgs.mss.stas.itemS[id]);
                 if (c.cAlly == 0)
                 {
                     itemUsedText += ExpGet(c, mgs.mss.stas.itemS[id].iGetEXP);
@@ -779,6 +780,25 @@ public partial class BattleModeScript : MonoBehaviour
                 phase = 0;
                 mgs.ChoiceReset();
                 x = 0; y = 0; z = 0;
+            }
+        }
+    }
+
+    //効果範囲(iERange)のあるアイテムは、そのマス数以内の仲間も回復する
+    void AreaHeal(Character c, ItemStatus it)
+    {
+        foreach (Character o in mgs.cClass)
+        {
+            if (it.iERange > 0 && o != c && o.cAlly == c.cAlly && o.cDisplay && !o.cDeath && Mathf.Abs(o.cPosX - c.cPosX) + Mathf.Abs(o.cPosY - c.cPosY) <= it.iERange)
+            {
+                int hp = o.cHP;
+                int ap = o.cAP;
+                o.cHP = Mathf.Clamp(hp + it.iMHP, hp, o.ctMHP);
+                o.cAP = Mathf.Clamp(ap + it.iMAP, ap, o.ctMAP);
+                if (o.cHP > hp || o.cAP > ap)
+                {
+                    itemUsedText += "\n" + o.cName + "も回復した。";
+                }
             }
         }
     }

@@ -97,7 +97,7 @@ public class MainGameScript : MonoBehaviour
 
     //---ステータス---
     /// <summary>
-    /// ct* = 基礎 + ジョブ + 装備武器．HP/APは最大値に収める．
+    /// ct* = 基礎 + ジョブ + 装備武器 + スキル．HP/APは最大値に収める．
     /// </summary>
     public void StatusUpdate(Character c)
     {
@@ -107,19 +107,20 @@ public class MainGameScript : MonoBehaviour
         {
             w = mss.stas.itemS[c.cpItem[c.ceItem[0], 0]];
         }
-        c.ctMHP = c.cMHP + j.jlMHP + w.iMHP;
-        c.ctMAP = c.cMAP + j.jlMAP + w.iMAP;
-        c.ctATK = c.cATK + j.jlATK + w.iATK;
-        c.ctDFE = c.cDFE + j.jlDFE + w.iDFE;
-        c.ctSPD = c.cSPD + j.jlSPD + w.iSPD;
-        c.ctTEC = c.cTEC + j.jlTEC + w.iTEC;
-        c.ctMAT = c.cMAT + j.jlMAT + w.iMAT;
-        c.ctMDF = c.cMDF + j.jlMDF + w.iMDF;
-        c.ctMo = c.cMo + j.jlMo + w.iMo;
-        c.ctHIR = w.iHIR + c.ctTEC * 2;
-        c.ctEVR = w.iEVR + c.ctSPD * 2;
-        c.ctCRR = w.iCRR + c.ctTEC / 2;
-        c.ctCER = w.iCER + c.ctTEC / 2;
+        int[] sb = SkillBonus(c.cSkill);
+        c.ctMHP = c.cMHP + j.jlMHP + w.iMHP + sb[0];
+        c.ctMAP = c.cMAP + j.jlMAP + w.iMAP + sb[1];
+        c.ctATK = c.cATK + j.jlATK + w.iATK + sb[2];
+        c.ctDFE = c.cDFE + j.jlDFE + w.iDFE + sb[3];
+        c.ctSPD = c.cSPD + j.jlSPD + w.iSPD + sb[4];
+        c.ctTEC = c.cTEC + j.jlTEC + w.iTEC + sb[5];
+        c.ctMAT = c.cMAT + j.jlMAT + w.iMAT + sb[6];
+        c.ctMDF = c.cMDF + j.jlMDF + w.iMDF + sb[7];
+        c.ctMo = c.cMo + j.jlMo + w.iMo + sb[8];
+        c.ctHIR = w.iHIR + c.ctTEC * 2 + sb[9];
+        c.ctEVR = w.iEVR + c.ctSPD * 2 + sb[10];
+        c.ctCRR = w.iCRR + c.ctTEC / 2 + sb[11];
+        c.ctCER = w.iCER + c.ctTEC / 2 + sb[12];
         if (j.jItemType != null)
         {
             for (int i = 0; i < c.cItemType.Length; i++) { c.cItemType[i] = j.jItemType[i]; }
@@ -144,6 +145,25 @@ public class MainGameScript : MonoBehaviour
         if (c.cAP > c.ctMAP) { c.cAP = c.ctMAP; }
     }
 
+    //スキルの能力補正(1段階ごと) {HP, AP, 攻撃, 防御, 素早さ, 技術, 魔攻, 魔防, 移動, 命中, 回避, 急所, 急所回避}
+    static readonly int[] skillPow = { 3, 3, 1, 1, 1, 1, 1, 1, 1, 5, 5, 3, 3 };
+
+    //スキル1~24は3段階ずつ、25~26は健脚、27~38は3段階ずつ
+    int[] SkillBonus(int[] cSkill)
+    {
+        int[] b = new int[skillPow.Length];
+        foreach (int s in cSkill)
+        {
+            if (s < 1 || s > 38)
+            {
+                continue;
+            }
+            int k = s <= 24 ? (s - 1) / 3 : s <= 26 ? 8 : 9 + (s - 27) / 3;
+            b[k] += skillPow[k] * mss.stas.skillS[s].sLv;
+        }
+        return b;
+    }
+
     public void StatusUpdate(ref AllyCharacter a)
     {
         if (a.cpItem == null) { return; }
@@ -153,19 +173,20 @@ public class MainGameScript : MonoBehaviour
         {
             w = mss.stas.itemS[a.cpItem[a.ceItem[0], 0]];
         }
-        a.ctMHP = a.cMHP + j.jlMHP + w.iMHP;
-        a.ctMAP = a.cMAP + j.jlMAP + w.iMAP;
-        a.ctATK = a.cATK + j.jlATK + w.iATK;
-        a.ctDFE = a.cDFE + j.jlDFE + w.iDFE;
-        a.ctSPD = a.cSPD + j.jlSPD + w.iSPD;
-        a.ctTEC = a.cTEC + j.jlTEC + w.iTEC;
-        a.ctMAT = a.cMAT + j.jlMAT + w.iMAT;
-        a.ctMDF = a.cMDF + j.jlMDF + w.iMDF;
-        a.ctMo = a.cMo + j.jlMo + w.iMo;
-        a.ctHIR = w.iHIR + a.ctTEC * 2;
-        a.ctEVR = w.iEVR + a.ctSPD * 2;
-        a.ctCRR = w.iCRR + a.ctTEC / 2;
-        a.ctCER = w.iCER + a.ctTEC / 2;
+        int[] sb = SkillBonus(a.cSkill);
+        a.ctMHP = a.cMHP + j.jlMHP + w.iMHP + sb[0];
+        a.ctMAP = a.cMAP + j.jlMAP + w.iMAP + sb[1];
+        a.ctATK = a.cATK + j.jlATK + w.iATK + sb[2];
+        a.ctDFE = a.cDFE + j.jlDFE + w.iDFE + sb[3];
+        a.ctSPD = a.cSPD + j.jlSPD + w.iSPD + sb[4];
+        a.ctTEC = a.cTEC + j.jlTEC + w.iTEC + sb[5];
+        a.ctMAT = a.cMAT + j.jlMAT + w.iMAT + sb[6];
+        a.ctMDF = a.cMDF + j.jlMDF + w.iMDF + sb[7];
+        a.ctMo = a.cMo + j.jlMo + w.iMo + sb[8];
+        a.ctHIR = w.iHIR + a.ctTEC * 2 + sb[9];
+        a.ctEVR = w.iEVR + a.ctSPD * 2 + sb[10];
+        a.ctCRR = w.iCRR + a.ctTEC / 2 + sb[11];
+        a.ctCER = w.iCER + a.ctTEC / 2 + sb[12];
         if (j.jItemType != null)
         {
             for (int i = 0; i < a.cItemType.Length; i++) { a.cItemType[i] = j.jItemType[i]; }
@@ -854,15 +875,22 @@ public class MainGameScript : MonoBehaviour
     /// コマンド一覧を5行で描いて、上下で動かす(端で反対側へ回る)．選んでいる項目の番号を no に書く．
     /// ah[0] = 画面上の行、ah[1] = 先頭に出ている項目．
     /// </summary>
+    Character menuOwner;                                    //メニューを開いているキャラ
+
     public void MenuCursor(ref List<object[]> command, ref int no)
     {
         GUIScript g = mss.guis;
         int rows = g.actName.Length;
         int mass = command.Count;
         g.actObject.gameObject.SetActive(true);
-        if (mass == 0)
+        //別のキャラのメニューは先頭から
+        if (mass == 0 || menuOwner != cho[0])
         {
             ah[0] = ah[1] = 0;
+            menuOwner = cho[0];
+        }
+        if (mass == 0)
+        {
             return;
         }
         int cur = Mathf.Clamp(ah[0] + ah[1], 0, mass - 1);

@@ -36,7 +36,7 @@ public class AttackTests
     /// <summary>Moves the command cursor to the command with this id and confirms it.</summary>
     static void Put(Character c, int x, int y)
     {
-        (c.cPosX, c.cPosY) = (x, y);
+        (c.cPosX, c.cPosY) = (c.cDPosX, c.cDPosY) = (x, y);
         (c.cRPosX, c.cRPosY) = (x + 0.5f, y + 0.5f);
     }
 
@@ -212,6 +212,25 @@ public class AttackTests
         Assert.Contains("山の狩人は薬草を使った。", seen);
         Assert.Equal(15, keeper.cHP);
         Assert.Equal(2, keeper.cpItem[1, 1]);
+    }
+
+    [Fact]
+    public void TheCPUsHealingBookAlsoHealsAWoundedAllyNearby()
+    {
+        var s = Battle(31);
+        var keeper = Enemies(s)[2];
+        var friend = Enemies(s)[0];
+        keeper.cpItem[1, 0] = 142;
+        keeper.cpItem[1, 1] = 3;
+        //動かず、自分の薬も持たない仲間を隣に
+        friend.cNPer = 0;
+        for (int r = 1; r < 10; r++) { friend.cpItem[r, 0] = 0; }
+        Put(friend, keeper.cPosX, keeper.cPosY - 1);
+        friend.cHP = 2;
+        string seen = EnemyTurn(s);
+        Assert.Contains("山の狩人は癒しの書を使った。", seen);
+        Assert.Contains(friend.cName + "も回復した。", seen);
+        Assert.True(friend.cHP >= 14);
     }
 
     // ---locks and items---

@@ -431,6 +431,10 @@ public class BattleTests
         Assert.True(hero.cEscape);
         Assert.False(hero.cDisplay);
         Assert.Equal(1, s.mgs.bms.escapeMass[0]);
+        //次のキャラのメニューは先頭から
+        var other = s.mgs.cClass.First(c => c.acNo == 1);
+        Select(s, other.cPosX, other.cPosY);
+        Assert.Equal(0, MainGameScript.ah[0] + MainGameScript.ah[1]);
     }
 
     [Fact]
