@@ -372,8 +372,6 @@ public partial class BattleModeScript : MonoBehaviour
     {
         // pLockMap[i] holds: [0] party index, [1] side, [2] boss flag, [3] x, [4] y.
         ref AllyCharacter ac = ref mgs.allyClass[mgs.mss.maps.ms.pLockMap[i][0]];
-        List<Character> game = mgs.mplcClass;
-        int ngmplcClass = game.Count - 1;
         AllyToC(ref ac, mgs.mplcClass[i], mgs.mss.maps.ms.pLockMap[i][0]);
         // The member is marked cBLock so that AllAToC will not place it a second time as a free
         // unit.
