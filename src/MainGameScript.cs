@@ -734,8 +734,9 @@ public class MainGameScript : MonoBehaviour
         {
             lines[i] = cpItem[i, 0] > 0 ? (i == equip ? "E " : "  ") + mss.stas.itemS[cpItem[i, 0]].iName + "  " + cpItem[i, 1] : "";
         }
-        ListUI(name, lines, mass, panel, ref top, ref row, active, lag);
-        if (panel == active && top + row < mass)
+        //カーソルは空き行にも動く(最後の行は捨てる画面の新しいアイテムだけ)
+        ListUI(name, lines, Mathf.Clamp(mass, lines.Length - 1, lines.Length), panel, ref top, ref row, active, lag);
+        if (panel == active)
         {
             mss.guis.descriptionObject.gameObject.SetActive(true);
             mss.guis.descriptionText.text = mss.stas.itemS[cpItem[top + row, 0]].iExplanation;

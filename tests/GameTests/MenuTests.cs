@@ -342,6 +342,23 @@ public class MenuTests
         Assert.Equal("  薬草  3", s.mss.guis.itemText[0, 0].text);
     }
 
+    [Fact]
+    public void TradeToAnEmptyRowGivesOneItem()
+    {
+        var s = Field();
+        Recruit(s);
+        ref var kyle = ref s.mgs.allyClass[0];
+        ref var serika = ref s.mgs.allyClass[1];
+        Give(s, 0, 2, 30);
+        Give(s, 0, 101, 3);
+        Give(s, 1, 102, 2);
+        Keys(s, X, D, D, D, C, D, R, D, D, C);
+        Assert.Equal(1, kyle.cItemMass);
+        Assert.Equal(2, kyle.cpItem[0, 0]);
+        Assert.Equal(2, serika.cItemMass);
+        Assert.Equal(new[] { 102, 101, 3 }, new[] { serika.cpItem[0, 0], serika.cpItem[1, 0], serika.cpItem[1, 1] });
+    }
+
     // ---- saving ----
 
     [Fact]
@@ -483,11 +500,11 @@ public class MenuTests
         Assert.True(g.itemUpOject[0].gameObject.activeSelf);
         for (int i = 0; i < n + 3; i++) s.Press(U);
         Assert.Equal(new[] { 0, 0 }, new[] { MainGameScript.cNo[0], MainGameScript.cNo[1] });
-        // the bag side moves only over rows in use
+        // the bag side moves over its nine rows, empty ones too
         Give(s, 0, 101, 1);
-        Give(s, 0, 102, 1);
-        Keys(s, R, D, D, D);
-        Assert.Equal(1, MainGameScript.cNo[3] + MainGameScript.cNo[4]);
+        Keys(s, R);
+        for (int i = 0; i < 12; i++) s.Press(D);
+        Assert.Equal(8, MainGameScript.cNo[3] + MainGameScript.cNo[4]);
         Assert.Equal(new[] { 0, 0 }, new[] { MainGameScript.cNo[0], MainGameScript.cNo[1] });
     }
 
