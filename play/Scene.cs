@@ -55,9 +55,12 @@ public class Scene
         {
             Fill(s, s.GetType(), 0);
         }
-        //as the scene holds them: the title track on the first music source, the fade image clear
+        //as the scene holds them: the title track on the first music source, the fade image clear,
+        //the sound test's text and marker as leaving Options puts them back
         mss.bgmSuc[0].clip = mss.bgmses.bgmList[0];
         mss.guis.blackOut.color = new Color(0, 0, 0, 0);
+        mss.guis.bgmseTestText.text = "00　 00";
+        mss.guis.bgmseVolume[2].GetComponent<RectTransform>().anchoredPosition = new Vector2(-113, 50);
     }
 
     public T Get<T>() => scripts.OfType<T>().First();

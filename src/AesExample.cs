@@ -8,7 +8,7 @@ using System.Text;
 /// </summary>
 public class AesExample
 {
-    static readonly byte[] key = Encoding.UTF8.GetBytes("TheThiefSaveKey_0123456789abcdef");
+    static readonly byte[] key = Encoding.UTF8.GetBytes("GameSaveDataKey_0123456789abcdef");
     static readonly byte[] iv = Encoding.UTF8.GetBytes("SaveDataIV_01234");
 
     //暗号化(Base64の一行にする)

@@ -76,7 +76,7 @@ public class TitleTests
     public void ContinueIsRefusedOnAFreshSave()
     {
         var s = Play.New();
-        Assert.True(File.Exists(Path.Combine(Play.Dir(s), "SaveFolder", "Theシーフ_体験版_セーブデータ.json")));
+        Assert.Single(Directory.GetFiles(Path.Combine(Play.Dir(s), "SaveFolder"), "*.json"));
         s.Screen();
         s.Press(KeyCode.DownArrow);
         s.Press(KeyCode.C);
