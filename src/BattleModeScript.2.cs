@@ -369,14 +369,12 @@ public partial class BattleModeScript : MonoBehaviour
                             continue;
                         }
 
-                        // These statements sit inside the loop, so the selection sound plays once
-                        // for every copy that is lit.
                         MainGameScript.cNo[1] = mgs.cFieldChaMap[mgs.curPosX, mgs.curPosY];
                         mgs.pScopeObject[mgs.curPosX, mgs.curPosY, i].gameObject.SetActive(true);
                         mgs.pScopeObject[mgs.curPosX, mgs.curPosY, i].GetComponent<SpriteRenderer>().sprite = mgs.mss.sprs.moveSpr;
                         MainGameScript.cCheck[1] = true;
-                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[4], mgs.mss.bgmses.seVol[4]);
                     }
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[4], mgs.mss.bgmses.seVol[4]);
                 }
                 else
                 {

@@ -529,10 +529,10 @@ public partial class BattleModeScript : MonoBehaviour
                         //사망 확률
                             float tm = 0f;
                         // For each count a of landed strikes, s of them critical, the loop adds
-                        // the chance of f normal hits, g crits and h misses whenever f·normal +
-                        // g·crit reaches HP. The per-strike chances are hit·(100-cri)/10000,
-                        // hit·cri/10000 and (100-hit)/100. For example, hit 80 and cri 25 give
-                        // 0.6, 0.2 and 0.2.
+                        // the chance of f normal hits, g crits and h misses, in any of their
+                        // td!/(f!g!h!) orders, whenever f·normal + g·crit reaches HP. The
+                        // per-strike chances are hit·(100-cri)/10000, hit·cri/10000 and
+                        // (100-hit)/100. For example, hit 80 and cri 25 give 0.6, 0.2 and 0.2.
                         for(int a=1; a<=td; a+=1)
                             for(int s=0; s<=a; s+=1){
                                 //일반 명중 횟수
@@ -541,9 +541,15 @@ public partial class BattleModeScript : MonoBehaviour
                                 int g = s;
                                 //회피 횟수
                                 int h = td-f-g;
+                                //순서의 수 td!/(f!g!h!)
+                                float w = 1f;
+                                for(int b=1; b<=f+g; b+=1)
+                                    w = w*(h+b)/b;
+                                for(int b=1; b<=g; b+=1)
+                                    w = w*(f+b)/b;
                                 //총 데미지가 체력 이상인 경우
                                 if(chaDamage[chaDamage.Count - 1]*f + chaCriDamage[chaCriDamage.Count - 1]*g>=mgs.cho[0].enemyList[i].cHP)
-                                    tm = tm + Mathf.Pow((chaHit[chaHit.Count - 1]*(100-chaCri[chaCri.Count - 1])/10000f), f)
+                                    tm = tm + w*Mathf.Pow((chaHit[chaHit.Count - 1]*(100-chaCri[chaCri.Count - 1])/10000f), f)
                                                 /*평소*/*Mathf.Pow(chaHit[chaHit.Count - 1]*chaCri[chaCri.Count - 1]/10000f,g)
                                                 *Mathf.Pow(((float)(100-chaHit[chaHit.Count - 1])/100), h);
                             }

@@ -831,7 +831,7 @@ public partial class BattleModeScript : MonoBehaviour
             {
                 // The > 0 test leaves out the target square itself, which holds 0 in
                 // cMoveEndRange.
-                if (c.cMoveRange[i, j] <= c.ctMo && mgs.cMoveEndRange[i, j] <= aRange && mgs.cMoveEndRange[i, j] > 0 && (mgs.cFieldChaMap[i, j] <= 0 || mgs.cho[0].cPosX == i && mgs.cho[0].cPosY == j))
+                if (c.cMoveRange[i, j] <= c.ctMo && mgs.cMoveEndRange[i, j] <= aRange && mgs.cMoveEndRange[i, j] > 0 && (mgs.cFieldChaMap[i, j] < 0 || mgs.cho[0].cPosX == i && mgs.cho[0].cPosY == j))
                 {//cho=Enemy aRange=0
                     goalList.Add(new int[] { i, j, mgs.cMoveEndRange[i, j] });
                 }

@@ -1091,7 +1091,7 @@ public class EventScript : MonoBehaviour
                 }
                 else
                 {
-                    count = 12;
+                    count = 20;
                 }
             }
             else if (count == 19)
@@ -1142,7 +1142,7 @@ public class EventScript : MonoBehaviour
                 }
                 else
                 {
-                    count = 12;
+                    count = 22;
                 }
             }
             else if (count == 21)

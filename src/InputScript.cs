@@ -44,23 +44,21 @@ public class InputScript : MonoBehaviour
 
         for (int j = 0; j < Gamepad.all.Count; j++){
             for (int i = 0; i < k.Length; i++){
-                // When a slot is already held, the inner loop stops there, so later slots are not
-                // checked for this pad.
-                if (k[i]){ break; }
-                // Each break means one pad sets at most one new slot per pass over slots, and the
-                // button order decides which mapping wins.
-                if (Gamepad.all[j].buttonEast.ReadValue() > 0.5 && xDirect[0] == i){ k[i] = true; break; }
-                if (Gamepad.all[j].buttonNorth.ReadValue() > 0.5 && xDirect[1] == i){ k[i] = true; break; }
-                if (Gamepad.all[j].buttonSouth.ReadValue() > 0.5 && xDirect[2] == i){ k[i] = true; break; }
-                if (Gamepad.all[j].buttonWest.ReadValue() > 0.5 && xDirect[3] == i){ k[i] = true; break; }
-                if (Gamepad.all[j].leftShoulder.ReadValue() > 0.5 && xDirect[4] == i){ k[i] = true; break; }
-                if (Gamepad.all[j].leftTrigger.ReadValue() > 0.5 && xDirect[5] == i){ k[i] = true; break; }
-                if (Gamepad.all[j].leftStickButton.ReadValue() > 0.5 && xDirect[6] == i){ k[i] = true; break; }
-                if (Gamepad.all[j].rightShoulder.ReadValue() > 0.5 && xDirect[7] == i){ k[i] = true; break; }
-                if (Gamepad.all[j].rightTrigger.ReadValue() > 0.5 && xDirect[8] == i){ k[i] = true; break; }
-                if (Gamepad.all[j].rightStickButton.ReadValue() > 0.5 && xDirect[9] == i){ k[i] = true; break; }
-                if (Gamepad.all[j].startButton.ReadValue() > 0.5 && xDirect[10] == i){ k[i] = true; break; }
-                if (Gamepad.all[j].selectButton.ReadValue() > 0.5 && xDirect[11] == i){ k[i] = true; break; }
+                // A slot already held is skipped; the later slots are still checked for this pad.
+                if (k[i]){ continue; }
+                // Each slot is set by the first held button mapped to it; every slot is checked.
+                if (Gamepad.all[j].buttonEast.ReadValue() > 0.5 && xDirect[0] == i){ k[i] = true; continue; }
+                if (Gamepad.all[j].buttonNorth.ReadValue() > 0.5 && xDirect[1] == i){ k[i] = true; continue; }
+                if (Gamepad.all[j].buttonSouth.ReadValue() > 0.5 && xDirect[2] == i){ k[i] = true; continue; }
+                if (Gamepad.all[j].buttonWest.ReadValue() > 0.5 && xDirect[3] == i){ k[i] = true; continue; }
+                if (Gamepad.all[j].leftShoulder.ReadValue() > 0.5 && xDirect[4] == i){ k[i] = true; continue; }
+                if (Gamepad.all[j].leftTrigger.ReadValue() > 0.5 && xDirect[5] == i){ k[i] = true; continue; }
+                if (Gamepad.all[j].leftStickButton.ReadValue() > 0.5 && xDirect[6] == i){ k[i] = true; continue; }
+                if (Gamepad.all[j].rightShoulder.ReadValue() > 0.5 && xDirect[7] == i){ k[i] = true; continue; }
+                if (Gamepad.all[j].rightTrigger.ReadValue() > 0.5 && xDirect[8] == i){ k[i] = true; continue; }
+                if (Gamepad.all[j].rightStickButton.ReadValue() > 0.5 && xDirect[9] == i){ k[i] = true; continue; }
+                if (Gamepad.all[j].startButton.ReadValue() > 0.5 && xDirect[10] == i){ k[i] = true; continue; }
+                if (Gamepad.all[j].selectButton.ReadValue() > 0.5 && xDirect[11] == i){ k[i] = true; continue; }
             }
         }
         for (int i = 0; i < key.Length; i++)

@@ -442,10 +442,7 @@ public class MainSystemScript : MonoBehaviour
                             mgs.allyClass[ssd[i].aNo].cSkill = new int[ssd[i].cSkill.Length];
                             for (int j = 0; j < ssd[i].cSkill.Length; j++)
                             {
-                                // This assigns the saved array by reference on every pass, so the
-                                // freshly allocated cSkill array is replaced and the ally shares
-                                // its skill array with ssd.
-                                mgs.allyClass[ssd[i].aNo].cSkill = ssd[i].cSkill;
+                                mgs.allyClass[ssd[i].aNo].cSkill[j] = ssd[i].cSkill[j];
                             }
                             mgs.allyClass[ssd[i].aNo].ceMagic = ssd[i].ceMagic;
                             mgs.allyClass[ssd[i].aNo].cMagicMass = ssd[i].cMagicMass;
@@ -752,6 +749,7 @@ public class MainSystemScript : MonoBehaviour
             else if (inps.leftKey >= 60)
             {
                 inps.xDirect[cCursor] -= 1;
+                inps.leftKey -= 15;
                 seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
             }
             if (inps.rightKeyDown)
@@ -762,6 +760,7 @@ public class MainSystemScript : MonoBehaviour
             else if (inps.rightKey >= 60)
             {
                 inps.xDirect[cCursor] += 1;
+                inps.rightKey -= 15;
                 seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
             }
             guis.configChoiceGUI.GetComponent<RectTransform>().anchoredPosition = new Vector2(60, 275 - 50 * cCursor);
@@ -1122,8 +1121,8 @@ public class MainSystemScript : MonoBehaviour
             ssd[i].cDeath = mgs.allyClass[i].cDeath;
             ssd[i].cAlly = mgs.allyClass[i].cAlly;
             ssd[i].cTeam = mgs.allyClass[i].cTeam;
-            // These array fields are stored by reference, so later changes to the ally also change
-            // the save object until it is written.
+            // cItemType, ceMagic and moveCost are shared with the ally, which only replaces them
+            // whole; ceItem and cSkill, which the menus change in place, are copied.
             ssd[i].cItemType = mgs.allyClass[i].cItemType;
             // The cpItem columns are copied into the existing cpItem0..3 arrays, which need at
             // least as many entries as the ally has item rows.
@@ -1143,9 +1142,9 @@ public class MainSystemScript : MonoBehaviour
             {
                 ssd[i].cpItem3[j] = mgs.allyClass[i].cpItem[j, 3];
             }
-            ssd[i].ceItem = mgs.allyClass[i].ceItem;
+            ssd[i].ceItem = (int[])mgs.allyClass[i].ceItem.Clone();
             ssd[i].cItemMass = mgs.allyClass[i].cItemMass;
-            ssd[i].cSkill = mgs.allyClass[i].cSkill;
+            ssd[i].cSkill = (int[])mgs.allyClass[i].cSkill.Clone();
             ssd[i].ceMagic = mgs.allyClass[i].ceMagic;
             ssd[i].cMagicMass = mgs.allyClass[i].cMagicMass;
             ssd[i].moveCost = mgs.allyClass[i].moveCost;

@@ -33,13 +33,6 @@ public class AttackTests
 
     static List<Character> Enemies(Scene s) => s.mgs.cClass.Where(c => c.cAlly == 1).ToList();
 
-    /// <summary>Moves the command cursor to the command with this id and confirms it.</summary>
-    static void Put(Character c, int x, int y)
-    {
-        (c.cPosX, c.cPosY) = (c.cDPosX, c.cDPosY) = (x, y);
-        (c.cRPosX, c.cRPosY) = (x + 0.5f, y + 0.5f);
-    }
-
     /// <summary>Opens the unit's command menu (the map is redrawn first, so units put by hand are on it).</summary>
     static void Select(Scene s, Character c)
     {
@@ -67,28 +60,6 @@ public class AttackTests
             s.Wait(wait);
             seen += s.Screen();
             if (!(s.mss.eventF || s.mss.dacaF || s.mss.itemF || s.mss.mapLoad || s.mss.titleLoadF))
-            {
-                break;
-            }
-            s.Press(C);
-        }
-        return seen;
-    }
-
-    /// <summary>Ends the player's turn; the CPU's turn runs with C pressed through its attacks and items.</summary>
-    static string EnemyTurn(Scene s)
-    {
-        s.Press(Z);
-        s.Press(C);
-        s.Wait(2);
-        Assert.Contains("敵のターンです", s.mss.guis.smallText.text);
-        s.Press(C);
-        string seen = "";
-        for (int i = 0; i < 20; i++)
-        {
-            s.Wait(30);
-            seen += s.Screen();
-            if (s.mgs.bms.doTeam == 0)
             {
                 break;
             }

@@ -521,6 +521,34 @@ public class BattleTests
     }
 
     [Fact]
+    public void TheCPUAimsAtTheLikelierKillCountingEveryOrderOfItsStrikes()
+    {
+        var s = Battle(31, allies: 2, deploy: 2);
+        var hero = s.mgs.cClass[0];
+        var bruno = s.mgs.cClass[1];
+        var enemies = s.mgs.cClass.Where(c => c.cAlly == 1).ToList();
+        var hunter = enemies[0];
+        enemies[1].cNPer = 0;
+        Put(enemies[1], enemies[1].cPosX, enemies[1].cPosY);
+        Put(hunter, 4, 4);
+        Put(bruno, 3, 2);
+        Put(hero, 6, 2);
+        //連撃: ブルーノには2回(命中78)、カイルには1回(命中76)。どちらも1回当たれば倒れる
+        hunter.cSkill[1] = 81;
+        hunter.cSPD += 20 - hunter.ctSPD;
+        bruno.cSPD += 10 - bruno.ctSPD;
+        bruno.cHP = 3;
+        hero.cHP = 5;
+        Assert.Equal((78, 2), (s.mgs.bms.AttackForecast(hunter, bruno).hit, s.mgs.bms.AttackForecast(hunter, bruno).strikes));
+        Assert.Equal((76, 1), (s.mgs.bms.AttackForecast(hunter, hero).hit, s.mgs.bms.AttackForecast(hunter, hero).strikes));
+        s.Wait(1);
+        //倒せる見込みは 1 - 0.22² = 95% 対 76%
+        string seen = EnemyTurn(s);
+        Assert.Contains("山の狩人の攻撃！ブルーノ", seen);
+        Assert.DoesNotContain("山の狩人の攻撃！カイル", seen);
+    }
+
+    [Fact]
     public void LockedMembersEachGetTheirOwnCopy()
     {
         var s = Prep(53, allies: 2);

@@ -82,6 +82,35 @@ public static class Play
         s.Press(KeyCode.C);
     }
 
+    /// <summary>Puts a battle unit on (x, y), its destination there too.</summary>
+    public static void Put(Character c, int x, int y)
+    {
+        (c.cPosX, c.cPosY) = (c.cDPosX, c.cDPosY) = (x, y);
+        (c.cRPosX, c.cRPosY) = (x + 0.5f, y + 0.5f);
+    }
+
+    /// <summary>Ends the player's turn; the CPU's turn runs with C pressed through its attacks and items.</summary>
+    public static string EnemyTurn(Scene s)
+    {
+        s.Press(KeyCode.Z);
+        s.Press(KeyCode.C);
+        s.Wait(2);
+        Xunit.Assert.Contains("敵のターンです", s.mss.guis.smallText.text);
+        s.Press(KeyCode.C);
+        string seen = "";
+        for (int i = 0; i < 20; i++)
+        {
+            s.Wait(30);
+            seen += s.Screen();
+            if (s.mgs.bms.doTeam == 0)
+            {
+                break;
+            }
+            s.Press(KeyCode.C);
+        }
+        return seen;
+    }
+
     public static string Small(Scene s) => s.mss.guis.smallText.text;
 
     /// <summary>The sounds played since the last call.</summary>

@@ -68,6 +68,15 @@ public class TitleTests
             again.Frame();
             Assert.Equal(1, again.mss.inps.key[2]);
             Assert.Equal(0, again.mss.inps.key[1]);
+            //Zを押したままでも、後ろの枠(メニュー)のボタンが効く(キャンセルは押し続け)
+            pad.buttonEast.value = 0;
+            pad.buttonNorth.value = 1;
+            again.Frame(KeyCode.Z);
+            Assert.Equal((2, 1), (again.mss.inps.key[2], again.mss.inps.key[3]));
+            //2つのボタンを同時に押せば、両方の枠が効く
+            pad.buttonEast.value = 1;
+            again.Frame();
+            Assert.Equal((3, 2), (again.mss.inps.key[2], again.mss.inps.key[3]));
         }
         finally { Gamepad.all.Remove(pad); }
     }
