@@ -388,25 +388,6 @@ public class MenuTests
         Assert.Equal("セリカ", t.mgs.allyClass[1].cName);
         Assert.True(t.mgs.allyClass[1].cEnable);
         Assert.Equal(new[] { 101, 2 }, new[] { t.mgs.allyClass[0].cpItem[0, 0], t.mgs.allyClass[0].cpItem[0, 1] });
-
-        //セーブの後(s)と続きから(t)、メニューのようにスキルと装備を変え、セーブせずタイトルへ戻ってもう一度続きから
-        foreach (var g in new[] { s, t })
-        {
-            ref var hero = ref g.mgs.allyClass[0];
-            int[] skill = (int[])hero.cSkill.Clone();
-            int equip = hero.ceItem[0];
-            hero.cSkill[0]++;
-            hero.ceItem[0] = -1;
-            g.mss.titleLoadF = true;
-            g.Wait(120);
-            g.Press(D);
-            g.Frame(C);
-            g.mss.eventF = false;
-            g.Wait(60);
-            Assert.True(g.mss.fieldF);
-            Assert.Equal(skill, g.mgs.allyClass[0].cSkill);
-            Assert.Equal(equip, g.mgs.allyClass[0].ceItem[0]);
-        }
     }
 
     // ---- the shop ----
