@@ -539,8 +539,10 @@ public class BattleTests
         bruno.cSPD += 10 - bruno.ctSPD;
         bruno.cHP = 3;
         hero.cHP = 5;
-        Assert.Equal((78, 2), (s.mgs.bms.AttackForecast(hunter, bruno).hit, s.mgs.bms.AttackForecast(hunter, bruno).strikes));
-        Assert.Equal((76, 1), (s.mgs.bms.AttackForecast(hunter, hero).hit, s.mgs.bms.AttackForecast(hunter, hero).strikes));
+        var toBruno = s.mgs.bms.AttackForecast(hunter, bruno);
+        var toHero = s.mgs.bms.AttackForecast(hunter, hero);
+        Assert.Equal((78, 2), (toBruno.hit, toBruno.strikes));
+        Assert.Equal((76, 1), (toHero.hit, toHero.strikes));
         s.Wait(1);
         //倒せる見込みは 1 - 0.22² = 95% 対 76%
         string seen = EnemyTurn(s);
