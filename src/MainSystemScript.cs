@@ -62,9 +62,9 @@ public class MainSystemScript : MonoBehaviour
     public int[] bgmseVolume = new int[2] { 5, 5 };
     int[] bgmseTest = new int[4];
     int testCursor;
-    int x;
-    int y;
-    int z;
+    int bgmBackup;
+    int seBackup;
+    int cursorBackup;
 
     void Start()
     {
@@ -497,11 +497,11 @@ public class MainSystemScript : MonoBehaviour
                 {
                     seSuc.PlayOneShot(bgmses.seList[0], bgmses.seVol[0]);
                     tMode = 1;
-                    x = bgmseVolume[0];
-                    y = bgmseVolume[1];
-                    // Before entering options, the volumes and the cursor are stashed in x, y and
-                    // z.
-                    z = tCursor[1];
+                    bgmBackup = bgmseVolume[0];
+                    seBackup = bgmseVolume[1];
+                    // Before entering options, the volumes and the cursor are stashed in bgmBackup,
+                    // seBackup and cursorBackup.
+                    cursorBackup = tCursor[1];
                     tCursor[1] = 0;
                 }
             }
