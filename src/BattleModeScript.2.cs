@@ -40,8 +40,8 @@ public partial class BattleModeScript : MonoBehaviour
                 MainGameScript.cNo[0] = 0;
                 cAcseesNo[0] = 0;
                 cAcseesNo[1] = 0;
-                MainGameScript.ah[0] = 0;
-                MainGameScript.ah[1] = 0;
+                MainGameScript.menuCursor[0] = 0;
+                MainGameScript.menuCursor[1] = 0;
                 mgs.mss.commandF = false;
                 MainGameScript.inputlag = 0;
                 mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
@@ -1030,8 +1030,8 @@ public partial class BattleModeScript : MonoBehaviour
                     // once, then the search stops.
                     if (mgs.cClass[i].cAlly == 0 && mgs.cClass[i].cNo >= 0)
                     {//全キャラ監視、プレイヤー側、キャラ存在
-                        MainGameScript.ah[0] = 0;
-                        MainGameScript.ah[1] = 0;
+                        MainGameScript.menuCursor[0] = 0;
+                        MainGameScript.menuCursor[1] = 0;
                         tBool = true;
                         mgs.mss.prepF = false;
                         MainGameScript.cNo[0] = 0;

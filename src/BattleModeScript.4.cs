@@ -297,8 +297,8 @@ public partial class BattleModeScript : MonoBehaviour
                                 cAcseesNo[0] = 0;
                                 cAcseesNo[1] = 0;
                                 //////////
-                                MainGameScript.ah[0] = 0;
-                                MainGameScript.ah[1] = 0;
+                                MainGameScript.menuCursor[0] = 0;
+                                MainGameScript.menuCursor[1] = 0;
                                 MainGameScript.inputlag = 0;
 
 
@@ -325,8 +325,8 @@ public partial class BattleModeScript : MonoBehaviour
                                 cAcseesNo[1] = 0;
                                 //////////
                                 phase = 0;
-                                MainGameScript.ah[0] = 0;
-                                MainGameScript.ah[1] = 0;
+                                MainGameScript.menuCursor[0] = 0;
+                                MainGameScript.menuCursor[1] = 0;
                                 MainGameScript.inputlag = 0;
                             }
                             mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
@@ -984,8 +984,8 @@ public partial class BattleModeScript : MonoBehaviour
                                 phase = 0;
                                 mgs.cho[0].cActed = true;
                                 mgs.ChoiceReset();
-                                MainGameScript.ah[0] = 0;
-                                MainGameScript.ah[1] = 0;
+                                MainGameScript.menuCursor[0] = 0;
+                                MainGameScript.menuCursor[1] = 0;
                                 MainGameScript.inputlag = 0;
                                 mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[4], mgs.mss.bgmses.seVol[4]);
                             }

@@ -52,7 +52,7 @@ public class FieldModeScript : MonoBehaviour
             {
                 MainGameScript.cNo[0] = 0;
                 cAcseesNo[0] = 0; cAcseesNo[1] = 0;
-                MainGameScript.ah[0] = MainGameScript.ah[1] = 0;
+                MainGameScript.menuCursor[0] = MainGameScript.menuCursor[1] = 0;
                 mgs.mss.commandF = false;
                 MainGameScript.inputlag = 0;
                 mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);

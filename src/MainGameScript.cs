@@ -13,7 +13,7 @@ public class MainGameScript : MonoBehaviour
     public static int[] cNo = new int[5];              //選択番号・カーソル
     public static bool[] cCheck = new bool[4];         //メニューの深さ
     public static int inputlag;                        //画面のフレーム数(0 = 最初のフレーム、-1 = 描画のみ)
-    public static int[] ah = new int[2];               //メニューのカーソルとスクロール
+    public static int[] menuCursor = new int[2];       //メニューのカーソルとスクロール
     public static int[] cAcseesNo = new int[2];        //[0] = アイテムを使うキャラ
 
     /// <summary>
@@ -594,8 +594,8 @@ public class MainGameScript : MonoBehaviour
         }
         cNo[0] = 0;
         inputlag = 0;
-        ah[0] = 0;
-        ah[1] = 0;
+        menuCursor[0] = 0;
+        menuCursor[1] = 0;
     }
 
     //ループする軸では端をまたぐ
@@ -874,7 +874,7 @@ public class MainGameScript : MonoBehaviour
 
     /// <summary>
     /// コマンド一覧を5行で描いて、上下で動かす(端で反対側へ回る)．選んでいる項目の番号を no に書く．
-    /// ah[0] = 画面上の行、ah[1] = 先頭に出ている項目．
+    /// menuCursor[0] = 画面上の行、menuCursor[1] = 先頭に出ている項目．
     /// </summary>
     Character menuOwner;                                    //メニューを開いているキャラ
 
@@ -887,14 +887,14 @@ public class MainGameScript : MonoBehaviour
         //別のキャラのメニューは先頭から
         if (mass == 0 || menuOwner != cho[0])
         {
-            ah[0] = ah[1] = 0;
+            menuCursor[0] = menuCursor[1] = 0;
             menuOwner = cho[0];
         }
         if (mass == 0)
         {
             return;
         }
-        int cur = Mathf.Clamp(ah[0] + ah[1], 0, mass - 1);
+        int cur = Mathf.Clamp(menuCursor[0] + menuCursor[1], 0, mass - 1);
         if (mss.inps.upKeyDown)
         {
             cur = cur > 0 ? cur - 1 : mass - 1;
@@ -906,33 +906,33 @@ public class MainGameScript : MonoBehaviour
             mss.seSuc.PlayOneShot(mss.bgmses.seList[(int)SEList.CursuerMove], mss.bgmses.seVol[(int)SEList.CursuerMove]);
         }
         //カーソルが見える所までスクロール
-        if (cur < ah[1])
+        if (cur < menuCursor[1])
         {
-            ah[1] = cur;
+            menuCursor[1] = cur;
         }
-        else if (cur >= ah[1] + rows)
+        else if (cur >= menuCursor[1] + rows)
         {
-            ah[1] = cur - rows + 1;
+            menuCursor[1] = cur - rows + 1;
         }
-        ah[1] = Mathf.Clamp(ah[1], 0, Mathf.Clamp(mass - rows, 0, mass));
-        ah[0] = cur - ah[1];
+        menuCursor[1] = Mathf.Clamp(menuCursor[1], 0, Mathf.Clamp(mass - rows, 0, mass));
+        menuCursor[0] = cur - menuCursor[1];
 
         for (int i = 0; i < rows; i++)
         {
-            bool on = ah[1] + i < mass;
+            bool on = menuCursor[1] + i < mass;
             g.actName[i].gameObject.SetActive(on);
-            g.actText[i].text = on ? (string)command[ah[1] + i][1] : "";
+            g.actText[i].text = on ? (string)command[menuCursor[1] + i][1] : "";
             //選べない項目は灰色
             Image im = g.actName[i].GetComponent<Image>();
             if (im != null)
             {
-                im.color = on && !(bool)command[ah[1] + i][2] ? new Color(0.5f, 0.5f, 0.5f) : Color.white;
+                im.color = on && !(bool)command[menuCursor[1] + i][2] ? new Color(0.5f, 0.5f, 0.5f) : Color.white;
             }
         }
         g.actChoice.gameObject.SetActive(true);
-        g.actChoice.GetComponent<RectTransform>().anchoredPosition = new Vector2(-60, 80 - 40 * ah[0]);
-        g.actUpOject.gameObject.SetActive(ah[1] > 0);
-        g.actDownOject.gameObject.SetActive(ah[1] + rows < mass);
+        g.actChoice.GetComponent<RectTransform>().anchoredPosition = new Vector2(-60, 80 - 40 * menuCursor[0]);
+        g.actUpOject.gameObject.SetActive(menuCursor[1] > 0);
+        g.actDownOject.gameObject.SetActive(menuCursor[1] + rows < mass);
         no = (int)command[cur][0];
     }
 

@@ -434,7 +434,7 @@ public class BattleTests
         //次のキャラのメニューは先頭から
         var other = s.mgs.cClass.First(c => c.acNo == 1);
         Select(s, other.cPosX, other.cPosY);
-        Assert.Equal(0, MainGameScript.ah[0] + MainGameScript.ah[1]);
+        Assert.Equal(0, MainGameScript.menuCursor[0] + MainGameScript.menuCursor[1]);
     }
 
     [Fact]

@@ -122,7 +122,7 @@ public class MenuTests
         }
         for (int i = 0; i < 5; i++) Move(true);
         Assert.Equal(5, no);
-        Assert.Equal(new[] { 4, 1 }, MainGameScript.ah);
+        Assert.Equal(new[] { 4, 1 }, MainGameScript.menuCursor);
         Assert.Equal("出撃選択", g.actText[0].text);
         Assert.True(g.actUpOject.gameObject.activeSelf && g.actDownOject.gameObject.activeSelf);
         Move(true); Move(true);
@@ -131,11 +131,11 @@ public class MenuTests
         Assert.False(g.actDownOject.gameObject.activeSelf);
         Move(true);
         Assert.Equal(0, no);
-        Assert.Equal(new[] { 0, 0 }, MainGameScript.ah);
+        Assert.Equal(new[] { 0, 0 }, MainGameScript.menuCursor);
         Assert.False(g.actUpOject.gameObject.activeSelf);
         Move(false);
         Assert.Equal(7, no);
-        Assert.Equal(new[] { 4, 3 }, MainGameScript.ah);
+        Assert.Equal(new[] { 4, 3 }, MainGameScript.menuCursor);
         Assert.Equal(80 - 40 * 4, Y(g.actChoice));
     }
 

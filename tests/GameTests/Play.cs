@@ -15,7 +15,7 @@ public static class Play
         //the menu state is static: clear it as a fresh start of the program has it
         Array.Clear(MainGameScript.cNo);
         Array.Clear(MainGameScript.cCheck);
-        Array.Clear(MainGameScript.ah);
+        Array.Clear(MainGameScript.menuCursor);
         Array.Clear(MainGameScript.cAcseesNo);
         MainGameScript.inputlag = 0;
         var scene = new Scene(dir);
@@ -76,7 +76,7 @@ public static class Play
         s.mgs.MenuCommand(ref list);
         int to = list.FindIndex(c => (int)c[0] == id);
         Xunit.Assert.True(to >= 0, "no command " + id);
-        int at = MainGameScript.ah[0] + MainGameScript.ah[1];
+        int at = MainGameScript.menuCursor[0] + MainGameScript.menuCursor[1];
         for (; at < to; at++) s.Press(KeyCode.DownArrow);
         for (; at > to; at--) s.Press(KeyCode.UpArrow);
         s.Press(KeyCode.C);
