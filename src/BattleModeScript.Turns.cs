@@ -1103,12 +1103,12 @@ public partial class BattleModeScript : MonoBehaviour
                         else
                         {
                             ChaTotalRangeSet(mgs.cho[0], mgs.cho[0].ctMo, ref mgs.cho[0].cMoveRange, 0, ref mgs.cho[0].cActionRange, true);
-                            bool rammingFrag = CharaMoveRoute(mgs.cho[0], mgs.cho[0].cDPosX, mgs.cho[0].cDPosY);
+                            bool routeFound = CharaMoveRoute(mgs.cho[0], mgs.cho[0].cDPosX, mgs.cho[0].cDPosY);
                             // If the destination can be reached this turn, the unit walks straight
                             // to it.
                             if (mgs.cho[0].cMoveRange[mgs.cho[0].cDPosX, mgs.cho[0].cDPosY] <= mgs.cho[0].ctMo &&
                                     mgs.cho[0].cMoveRange[mgs.cho[0].cDPosX, mgs.cho[0].cDPosY] >= 0 &&
-                                    mgs.cFieldChaMap[mgs.cho[0].cDPosX, mgs.cho[0].cDPosY] < 0 && rammingFrag)
+                                    mgs.cFieldChaMap[mgs.cho[0].cDPosX, mgs.cho[0].cDPosY] < 0 && routeFound)
                             {
                                 mgs.cBM = mgs.cBMoved.Count - 1;
                                 phase = 2;
@@ -1121,8 +1121,8 @@ public partial class BattleModeScript : MonoBehaviour
                                 (bool goalEnable, int goalX, int goalY) = GoalSet(mgs.cho[0]);
                                 if (goalEnable)
                                 {
-                                    rammingFrag = CharaMoveRoute(mgs.cho[0], goalX, goalY);
-                                    if (rammingFrag)
+                                    routeFound = CharaMoveRoute(mgs.cho[0], goalX, goalY);
+                                    if (routeFound)
                                     {
                                         mgs.cBM = mgs.cBMoved.Count - 1;
                                         phase = 2;
@@ -1195,8 +1195,8 @@ public partial class BattleModeScript : MonoBehaviour
                                 (bool goalEnable, int goalX, int goalY) = GoalSet(mgs.cho[0]);
                                 if (goalEnable)
                                 {
-                                    bool rammingFrag = CharaMoveRoute(mgs.cho[0], goalX, goalY);
-                                    if (rammingFrag)
+                                    bool routeFound = CharaMoveRoute(mgs.cho[0], goalX, goalY);
+                                    if (routeFound)
                                     {
                                         mgs.cBM = mgs.cBMoved.Count - 1;
                                         phase = 2;
@@ -1216,10 +1216,10 @@ public partial class BattleModeScript : MonoBehaviour
                             else
                             {
                                 ChaTotalRangeSet(mgs.cho[0], mgs.cho[0].ctMo, ref mgs.cho[0].cMoveRange, 0, ref mgs.cho[0].cActionRange, true);
-                                bool rammingFrag = CharaMoveRoute(mgs.cho[0], mgs.cho[0].cDPosX, mgs.cho[0].cDPosY);
+                                bool routeFound = CharaMoveRoute(mgs.cho[0], mgs.cho[0].cDPosX, mgs.cho[0].cDPosY);
                                 if (mgs.cho[0].cMoveRange[mgs.cho[0].cDPosX, mgs.cho[0].cDPosY] <= mgs.cho[0].ctMo &&
                                         mgs.cho[0].cMoveRange[mgs.cho[0].cDPosX, mgs.cho[0].cDPosY] >= 0 &&
-                                        mgs.cFieldChaMap[mgs.cho[0].cDPosX, mgs.cho[0].cDPosY] < 0 && rammingFrag)
+                                        mgs.cFieldChaMap[mgs.cho[0].cDPosX, mgs.cho[0].cDPosY] < 0 && routeFound)
                                 {
                                     mgs.cBM = mgs.cBMoved.Count - 1;
                                     phase = 2;
@@ -1231,8 +1231,8 @@ public partial class BattleModeScript : MonoBehaviour
                                     (bool goalEnable, int goalX, int goalY) = GoalSet(mgs.cho[0]);
                                     if (goalEnable)
                                     {
-                                        rammingFrag = CharaMoveRoute(mgs.cho[0], goalX, goalY);
-                                        if (rammingFrag)
+                                        routeFound = CharaMoveRoute(mgs.cho[0], goalX, goalY);
+                                        if (routeFound)
                                         {
                                             mgs.cBM = mgs.cBMoved.Count - 1;
                                             phase = 2;
@@ -1288,8 +1288,8 @@ public partial class BattleModeScript : MonoBehaviour
                                 (bool goalEnable, int goalX, int goalY) = GoalSet(mgs.cho[0]);
                                 if (goalEnable)
                                 {
-                                    bool rammingFrag = CharaMoveRoute(mgs.cho[0], goalX, goalY);
-                                    if (rammingFrag)
+                                    bool routeFound = CharaMoveRoute(mgs.cho[0], goalX, goalY);
+                                    if (routeFound)
                                     {
                                         mgs.cBM = mgs.cBMoved.Count - 1;
                                         phase = 2;
@@ -1305,8 +1305,8 @@ public partial class BattleModeScript : MonoBehaviour
                                 (bool goalEnable, int goalX, int goalY) = GoalSet(mgs.cho[0]);
                                 if (goalEnable)
                                 {
-                                    bool rammingFrag = CharaMoveRoute(mgs.cho[0], goalX, goalY);
-                                    if (rammingFrag)
+                                    bool routeFound = CharaMoveRoute(mgs.cho[0], goalX, goalY);
+                                    if (routeFound)
                                     {
                                         mgs.cBM = mgs.cBMoved.Count - 1;
                                         phase = 2;
@@ -1399,14 +1399,14 @@ public partial class BattleModeScript : MonoBehaviour
                 else if (phase == 10)
                 {
                     MainGameScript.cNo[1] = 0;
-                    bool[] temp = new bool[mgs.mss.stas.itemS.Length];
-                    // temp marks which item ids the unit holds and can pay for with its current
+                    bool[] usableItem = new bool[mgs.mss.stas.itemS.Length];
+                    // usableItem marks which item ids the unit holds and can pay for with its current
                     // AP. The last row of cpItem is never scanned.
                     for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
                     {
                         if (mgs.cho[0].cAP >= mgs.mss.stas.itemS[mgs.cho[0].cpItem[i, 0]].iCostAP)
                         {
-                            temp[mgs.cho[0].cpItem[i, 0]] = true;
+                            usableItem[mgs.cho[0].cpItem[i, 0]] = true;
                         }
                     }
 
@@ -1431,7 +1431,7 @@ public partial class BattleModeScript : MonoBehaviour
 
                     // The item choices are a fixed priority list. Bigger missing amounts (21, 11,
                     // then 2) try the matching item first, and the first match wins.
-                    if (mgs.cho[0].cNPer == 2 && temp[141])
+                    if (mgs.cho[0].cNPer == 2 && usableItem[141])
                     {
                         //杖ボード
                         for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
@@ -1445,7 +1445,7 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                         }
                     }
-                    else if (totalHealMass >= 2 && temp[142])
+                    else if (totalHealMass >= 2 && usableItem[142])
                     {
                         for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
                         {
@@ -1456,7 +1456,7 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                         }
                     }
-                    else if (temp[141])
+                    else if (usableItem[141])
                     {
                         for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
                         {
@@ -1467,7 +1467,7 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                         }
                     }
-                    else if (mgs.cho[0].ctMHP - mgs.cho[0].cHP >= 21 && temp[103])
+                    else if (mgs.cho[0].ctMHP - mgs.cho[0].cHP >= 21 && usableItem[103])
                     {
                         for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
                         {
@@ -1478,7 +1478,7 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                         }
                     }
-                    else if (mgs.cho[0].ctMHP - mgs.cho[0].cHP >= 11 && temp[102])
+                    else if (mgs.cho[0].ctMHP - mgs.cho[0].cHP >= 11 && usableItem[102])
                     {
                         for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
                         {
@@ -1489,7 +1489,7 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                         }
                     }
-                    else if (mgs.cho[0].ctMHP - mgs.cho[0].cHP >= 2 && temp[101])
+                    else if (mgs.cho[0].ctMHP - mgs.cho[0].cHP >= 2 && usableItem[101])
                     {
                         for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
                         {
@@ -1500,7 +1500,7 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                         }
                     }
-                    else if (mgs.cho[0].ctMHP - mgs.cho[0].cHP >= 2 && temp[102])
+                    else if (mgs.cho[0].ctMHP - mgs.cho[0].cHP >= 2 && usableItem[102])
                     {
                         for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
                         {
@@ -1511,7 +1511,7 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                         }
                     }
-                    else if (mgs.cho[0].ctMHP - mgs.cho[0].cHP >= 2 && temp[103])
+                    else if (mgs.cho[0].ctMHP - mgs.cho[0].cHP >= 2 && usableItem[103])
                     {
                         for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
                         {
@@ -1522,7 +1522,7 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                         }
                     }
-                    else if (mgs.cho[0].ctMAP - mgs.cho[0].cAP >= 21 && temp[113])
+                    else if (mgs.cho[0].ctMAP - mgs.cho[0].cAP >= 21 && usableItem[113])
                     {
                         for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
                         {
@@ -1533,7 +1533,7 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                         }
                     }
-                    else if (mgs.cho[0].ctMAP - mgs.cho[0].cAP >= 11 && temp[112])
+                    else if (mgs.cho[0].ctMAP - mgs.cho[0].cAP >= 11 && usableItem[112])
                     {
                         for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
                         {
@@ -1544,7 +1544,7 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                         }
                     }
-                    else if (mgs.cho[0].ctMAP - mgs.cho[0].cAP >= 2 && temp[111])
+                    else if (mgs.cho[0].ctMAP - mgs.cho[0].cAP >= 2 && usableItem[111])
                     {
                         for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
                         {
@@ -1555,7 +1555,7 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                         }
                     }
-                    else if (mgs.cho[0].ctMAP - mgs.cho[0].cAP >= 2 && temp[112])
+                    else if (mgs.cho[0].ctMAP - mgs.cho[0].cAP >= 2 && usableItem[112])
                     {
                         for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
                         {
@@ -1566,7 +1566,7 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                         }
                     }
-                    else if (mgs.cho[0].ctMAP - mgs.cho[0].cAP >= 2 && temp[113])
+                    else if (mgs.cho[0].ctMAP - mgs.cho[0].cAP >= 2 && usableItem[113])
                     {
                         for (int i = 0; i < mgs.cho[0].cpItem.GetLength(0) - 1; i++)
                         {

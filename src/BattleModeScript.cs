@@ -675,17 +675,17 @@ public partial class BattleModeScript : MonoBehaviour
                 return;
             }
             c.keyRangeCheak = false;
-            bool gtge = false;
+            bool canUnlock = false;
             for (int i = 0; i < mgs.cClass.Count; i++)
             {
                 Character m = mgs.cClass[i];
                 if (m.cEnable && m.cDisplay && !m.cDeath && m.cAlly == c.cAlly && SkillCheck(m, 52))
                 {
-                    gtge = true;
+                    canUnlock = true;
                     break;
                 }
             }
-            if (gtge)
+            if (canUnlock)
             {
                 mgs.foClass[o].oEnable = false;
                 mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.Gold], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.Gold]);
