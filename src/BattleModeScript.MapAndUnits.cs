@@ -371,8 +371,7 @@ public partial class BattleModeScript : MonoBehaviour
     public void BlockToC(int i)
     {
         // pLockMap[i] holds: [0] party index, [1] side, [2] boss flag, [3] x, [4] y.
-        ref AllyCharacter ac = ref mgs.allyClass[mgs.mss.maps.ms.pLockMap[i][0]];
-        AllyToC(ref ac, mgs.mplcClass[i], mgs.mss.maps.ms.pLockMap[i][0]);
+        AllyToC(ref mgs.allyClass[mgs.mss.maps.ms.pLockMap[i][0]], mgs.mplcClass[i], mgs.mss.maps.ms.pLockMap[i][0]);
         // The member is marked cBLock so that AllAToC will not place it a second time as a free
         // unit.
         mgs.allyClass[mgs.mss.maps.ms.pLockMap[i][0]].cBLock = true;

@@ -301,8 +301,7 @@ public partial class BattleModeScript : MonoBehaviour
             mgs.mss.guis.smallObject.gameObject.SetActive(true);
             // pUse is the value counted this frame, so the number shown lags a toggle by one
             // frame.
-            string psPos = "戦闘に参加させるキャラクターをCキーで選択できます。\n参加させるキャラは青円が表示されます。\nあと" + pUse.ToString() + "キャラ選択できます。";
-            mgs.mss.guis.smallText.text = psPos;
+            mgs.mss.guis.smallText.text = "戦闘に参加させるキャラクターをCキーで選択できます。\n参加させるキャラは青円が表示されます。\nあと" + pUse.ToString() + "キャラ選択できます。";
 
 
             mgs.mss.guis.descriptionObject.gameObject.SetActive(true);

@@ -399,8 +399,7 @@ public partial class BattleModeScript : MonoBehaviour
                         }
                         else
                         {
-                            TMPro.TextMeshProUGUI textSetOpe3_2 = mgs.mss.guis.smallText.GetComponent<TMPro.TextMeshProUGUI>();
-                            textSetOpe3_2.text += "\nその場所には移動できません。";
+                            mgs.mss.guis.smallText.GetComponent<TMPro.TextMeshProUGUI>().text += "\nその場所には移動できません。";
                             //Ｃキー
                             if (mgs.mss.inps.keyDown[1])
                             {
@@ -797,20 +796,17 @@ public partial class BattleModeScript : MonoBehaviour
                                 }
                                 else
                                 {
-                                    TMPro.TextMeshProUGUI textSetOpe8_3 = mgs.mss.guis.smallText.GetComponent<TMPro.TextMeshProUGUI>();
-                                    textSetOpe8_3.text += "\nそのキャラクターには渡せません。";
+                                    mgs.mss.guis.smallText.GetComponent<TMPro.TextMeshProUGUI>().text += "\nそのキャラクターには渡せません。";
                                 }
                             }
                             else
                             {
-                                TMPro.TextMeshProUGUI textSetOpe8_4 = mgs.mss.guis.smallText.GetComponent<TMPro.TextMeshProUGUI>();
-                                textSetOpe8_4.text += "\nキャラクターがいません。";
+                                mgs.mss.guis.smallText.GetComponent<TMPro.TextMeshProUGUI>().text += "\nキャラクターがいません。";
                             }
                         }
                         else
                         {
-                            TMPro.TextMeshProUGUI textSetOpe8_2 = mgs.mss.guis.smallText.GetComponent<TMPro.TextMeshProUGUI>();
-                            textSetOpe8_2.text += "\nその場所は渡せません。";
+                            mgs.mss.guis.smallText.GetComponent<TMPro.TextMeshProUGUI>().text += "\nその場所は渡せません。";
                         }
 
                         //このキャラとフィールドカーソルが重ならないとだめ
