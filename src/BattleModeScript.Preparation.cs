@@ -769,7 +769,7 @@ public partial class BattleModeScript : MonoBehaviour
                 {
                     // Types 0 to 5 are the weapon kinds named in the trade view (dagger, sword,
                     // axe, spear, bow, staff); anything above 5 is a tool and cannot be equipped.
-                    if (mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[0]].cpItem[MainGameScript.cNo[1], 0]].iType <= 5)
+                    if (mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[0]].cpItem[MainGameScript.cNo[1], 0]].iType <= (int)MainGameScript.ItemList.Core)
                     {
                         // ceItem[0] holds the equipped slot index, and -1 means nothing is
                         // equipped; selecting the equipped slot again takes it off.
@@ -908,7 +908,7 @@ public partial class BattleModeScript : MonoBehaviour
                 tStr = mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[z]].cpItem[x + y, 0]].iName;
                 if (mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[z]].cpItem[x + y, 0]].iType >= 0)
                 {
-                    if (mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[z]].cpItem[x + y, 0]].iType <= 5)
+                    if (mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[z]].cpItem[x + y, 0]].iType <= (int)MainGameScript.ItemList.Core)
                     {
                         switch (mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[z]].cpItem[x + y, 0]].iType)
                         {

@@ -704,7 +704,7 @@ public partial class BattleModeScript : MonoBehaviour
                             if (MainGameScript.inputlag == 0)
                             {
                                 //武器か防具
-                                if (mgs.mss.stas.itemS[mgs.cho[0].cpItem[MainGameScript.cNo[1], 0]].iType <= 5)
+                                if (mgs.mss.stas.itemS[mgs.cho[0].cpItem[MainGameScript.cNo[1], 0]].iType <= (int)MainGameScript.ItemList.Core)
                                 {
                                     //装備なら外す
                                     if (mgs.cho[0].ceItem[0] == MainGameScript.cNo[1])
@@ -883,7 +883,7 @@ public partial class BattleModeScript : MonoBehaviour
                         if (mgs.mss.stas.itemS[mgs.cho[z].cpItem[x + y, 0]].iType >= 0)
                         {
                             //武器か防具
-                            if (mgs.mss.stas.itemS[mgs.cho[z].cpItem[x + y, 0]].iType <= 5)
+                            if (mgs.mss.stas.itemS[mgs.cho[z].cpItem[x + y, 0]].iType <= (int)MainGameScript.ItemList.Core)
                             {
                                 switch (mgs.mss.stas.itemS[mgs.cho[z].cpItem[x + y, 0]].iType)
                                 {

@@ -322,11 +322,11 @@ public partial class BattleModeScript : MonoBehaviour
                 bRange = range;
                 c.attackRangeCheak = false;
                 AttackStart();
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[0], mgs.mss.bgmses.seVol[0]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerDecision], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerDecision]);
             }
             else
             {
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
             }
         }
         //Ｚキー
@@ -338,7 +338,7 @@ public partial class BattleModeScript : MonoBehaviour
             mgs.curPosY = c.cPosY;
             c.attackRangeCheak = false;
             target = null;
-            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
         }
     }
 
@@ -671,7 +671,7 @@ public partial class BattleModeScript : MonoBehaviour
         {
             if (!isKey)
             {
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                 return;
             }
             c.keyRangeCheak = false;
@@ -715,7 +715,7 @@ public partial class BattleModeScript : MonoBehaviour
             mgs.curPosX = c.cPosX;
             mgs.curPosY = c.cPosY;
             c.keyRangeCheak = false;
-            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
         }
     }
 
