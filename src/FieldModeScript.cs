@@ -34,13 +34,13 @@ public class FieldModeScript : MonoBehaviour
     //フィールド通常画面--------------------------------
     public void FieldCommandInput()
     {
-        System.Collections.Generic.List<object[]> nd = new System.Collections.Generic.List<object[]>();
-        mgs.MenuCommand(ref nd);
+        System.Collections.Generic.List<object[]> command = new System.Collections.Generic.List<object[]>();
+        mgs.MenuCommand(ref command);
         // Top level of the menu: cNo[0] picks the screen. 0 is status, 1 is use item, 2 is equip,
         // 3 is trade and 4 is save.
         if (!MainGameScript.cCheck[0])
         {
-            mgs.MenuCursor(ref nd, ref MainGameScript.cNo[0]);
+            mgs.MenuCursor(ref command, ref MainGameScript.cNo[0]);
             if (mgs.mss.inps.keyDown[1])
             {
                 MainGameScript.cCheck[0] = true;
@@ -58,19 +58,19 @@ public class FieldModeScript : MonoBehaviour
                 mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
             mgs.mss.guis.descriptionObject.gameObject.SetActive(true);
-            string gwo = "困ったときのヒント\n";
+            string hint = "困ったときのヒント\n";
             // The hint follows story progress, and the later flag is checked first so it wins.
             if (mgs.mss.eventFlag[2])
             {
-                gwo += @"山賊と戦いましょう。";
+                hint += @"山賊と戦いましょう。";
             }
             else if (mgs.mss.eventFlag[1])
             {
-                gwo += @"ユリアに破邪の赤石のことを教えましょう。";
+                hint += @"ユリアに破邪の赤石のことを教えましょう。";
             }
             else
             {
-                gwo += @"いろんなところへ行き、いろんな人に話しかけよう。";
+                hint += @"いろんなところへ行き、いろんな人に話しかけよう。";
             }
             // The sub-screen indices are cleared every frame while on the top level, so each
             // screen always opens at its first entry.
@@ -78,7 +78,7 @@ public class FieldModeScript : MonoBehaviour
             {
                 MainGameScript.cNo[lp] = 0;
             }
-            mgs.mss.guis.descriptionText.text = gwo;
+            mgs.mss.guis.descriptionText.text = hint;
         }
         else if (MainGameScript.cNo[0] == 0 && !MainGameScript.cCheck[1])
         {
@@ -274,7 +274,7 @@ public class FieldModeScript : MonoBehaviour
             // ItemListUI takes the counter by ref. It gets -1 while the list is redrawn, and the
             // saved value is put back afterwards. This keeps the one-shot message logic below
             // driven only by this screen's own counter.
-            int gjeo = MainGameScript.inputlag;
+            int savedLag = MainGameScript.inputlag;
             MainGameScript.inputlag = -1;
             mgs.mss.guis.smallObject.gameObject.SetActive(true);
             mgs.mss.guis.bigStatusObject.gameObject.SetActive(true);
@@ -282,7 +282,7 @@ public class FieldModeScript : MonoBehaviour
             mgs.StatusUpdate(ref mgs.allyClass[cAcseesNo[0]]);
             mgs.BigStatusUIUpdate(ref mgs.allyClass[cAcseesNo[0]]);
             mgs.ItemListUI(ref mgs.allyClass[cAcseesNo[0]], 1, ref x, ref y, z, ref MainGameScript.inputlag);
-            MainGameScript.inputlag = gjeo;
+            MainGameScript.inputlag = savedLag;
             // A non-negative iType means the slot holds a real item. A negative one is reported as
             // no item.
             if (mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[0]].cpItem[MainGameScript.cNo[1], 0]].iType >= 0)
@@ -369,7 +369,7 @@ public class FieldModeScript : MonoBehaviour
         }
         else if (MainGameScript.cNo[0] == 2 && !MainGameScript.cCheck[2])
         {
-            int gjeo = MainGameScript.inputlag;
+            int savedLag = MainGameScript.inputlag;
             MainGameScript.inputlag = -1;
             mgs.mss.guis.smallObject.gameObject.SetActive(true);
             mgs.mss.guis.bigStatusObject.gameObject.SetActive(true);
@@ -377,7 +377,7 @@ public class FieldModeScript : MonoBehaviour
             mgs.StatusUpdate(ref mgs.allyClass[cAcseesNo[0]]);
             mgs.BigStatusUIUpdate(ref mgs.allyClass[cAcseesNo[0]]);
             mgs.ItemListUI(ref mgs.allyClass[cAcseesNo[0]], 1, ref x, ref y, z, ref MainGameScript.inputlag);
-            MainGameScript.inputlag = gjeo;
+            MainGameScript.inputlag = savedLag;
             if (mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[0]].cpItem[MainGameScript.cNo[1], 0]].iType >= 0)
             {
                 if (MainGameScript.inputlag == 0)
@@ -641,13 +641,13 @@ public class FieldModeScript : MonoBehaviour
             {
                 // Every flag and sub-index is cleared to leave the menu fully. cNo[0] is kept, so
                 // the cursor stays on Save.
-                for (int gw = 0; gw < MainGameScript.cCheck.Length; gw++)
+                for (int i = 0; i < MainGameScript.cCheck.Length; i++)
                 {
-                    MainGameScript.cCheck[gw] = false;
+                    MainGameScript.cCheck[i] = false;
                 }
-                for (int le = 1; le < MainGameScript.cNo.Length; le++)
+                for (int i = 1; i < MainGameScript.cNo.Length; i++)
                 {
-                    MainGameScript.cNo[le] = 0;
+                    MainGameScript.cNo[i] = 0;
                 }
                 MainGameScript.inputlag = 0;
                 x = 0; y = 0; z = 0;
@@ -710,11 +710,11 @@ public class FieldModeScript : MonoBehaviour
             // kind 10 for that object, rather than checking the tile in front.
             if (mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY] >= 0 && mgs.foClass[mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY]].oType == 2)
             {
-                (bool a, int t, int l, int f) by = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY], 10);
-                if (by.a)
+                (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY], 10);
+                if (ev.a)
                 {
                     mgs.mss.eventF = true;
-                    mgs.mss.eventNo[0] = by.t;
+                    mgs.mss.eventNo[0] = ev.t;
                     mgs.mss.eventNo[1] = 0;
                     mgs.mss.eventNo[2] = mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY];
                 }
@@ -769,15 +769,15 @@ public class FieldModeScript : MonoBehaviour
                 {
                     if (mgs.cFieldChaMap[posX, posY] >= 0)
                     {
-                        (bool a, int t, int l, int f) la = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cClass[mgs.cFieldChaMap[posX, posY]].cEventNo, 1);
-                        if (la.a)
+                        (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cClass[mgs.cFieldChaMap[posX, posY]].cEventNo, 1);
+                        if (ev.a)
                         {
                             // Facing codes are 0 down, 1 left, 2 right, 3 up, so 3 minus the
                             // player's facing turns the other character to face the player. For
                             // example, 0 becomes 3 and 1 becomes 2.
                             mgs.cClass[mgs.cFieldChaMap[posX, posY]].cDirection = 3 - mgs.fmc.cDirection;
                             mgs.mss.eventF = true;
-                            mgs.mss.eventNo[0] = la.t;
+                            mgs.mss.eventNo[0] = ev.t;
                             mgs.mss.eventNo[1] = 0;
                             mgs.mss.eventNo[2] = mgs.cFieldChaMap[posX, posY];
                         }
@@ -792,7 +792,7 @@ public class FieldModeScript : MonoBehaviour
                             // up.
                             if (mgs.foClass[mgs.cFieldObjectMap[posX, posY]].oType == 3)
                             {
-                                bool gtge = false;
+                                bool canUnlock = false;
                                 // The break after the inner loop stops the outer loop too, once
                                 // one ally qualifies.
                                 for (int i = 0; i < mgs.allyClass.Length; i++)
@@ -801,27 +801,27 @@ public class FieldModeScript : MonoBehaviour
                                     {
                                         if (mgs.allyClass[i].cEnable && !mgs.allyClass[i].cDeath && mgs.allyClass[i].cSkill[j] == 52)
                                         {
-                                            gtge = true;
+                                            canUnlock = true;
                                             break;
                                         }
                                     }
-                                    if (gtge)
+                                    if (canUnlock)
                                     {
                                         break;
                                     }
                                 }
-                                if (gtge)
+                                if (canUnlock)
                                 {
                                     mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.Gold], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.Gold]);
                                     mgs.foClass[mgs.cFieldObjectMap[posX, posY]].oEnable = false;
                                 }
                                 else
                                 {
-                                    (bool a, int t, int l, int f) ja = mgs.mss.eves.EventCheck(0, 0, 0, 11);
-                                    if (ja.a)
+                                    (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(0, 0, 0, 11);
+                                    if (ev.a)
                                     {
                                         mgs.mss.eventF = true;
-                                        mgs.mss.eventNo[0] = ja.t;
+                                        mgs.mss.eventNo[0] = ev.t;
                                         mgs.mss.eventNo[1] = 0;
                                         mgs.mss.eventNo[2] = 0;
                                     }
@@ -831,11 +831,11 @@ public class FieldModeScript : MonoBehaviour
                             // record stores that key, not the object index.
                             if (mgs.foClass[mgs.cFieldObjectMap[posX, posY]].oType == 4)
                             {
-                                (bool a, int t, int l, int f) ad = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.foClass[mgs.cFieldObjectMap[posX, posY]].oExNo[0], 1);
-                                if (ad.a)
+                                (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.foClass[mgs.cFieldObjectMap[posX, posY]].oExNo[0], 1);
+                                if (ev.a)
                                 {
                                     mgs.mss.eventF = true;
-                                    mgs.mss.eventNo[0] = ad.t;
+                                    mgs.mss.eventNo[0] = ev.t;
                                     mgs.mss.eventNo[1] = 0;
                                     mgs.mss.eventNo[2] = mgs.foClass[mgs.cFieldObjectMap[posX, posY]].oExNo[0];
                                 }
@@ -863,12 +863,12 @@ public class FieldModeScript : MonoBehaviour
                                 }
                                 if (mgs.cFieldChaMap[posX, posY] >= 0)
                                 {
-                                    (bool a, int t, int l, int f) gs = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cClass[mgs.cFieldChaMap[posX, posY]].cEventNo, 1);
-                                    if (gs.a)
+                                    (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cClass[mgs.cFieldChaMap[posX, posY]].cEventNo, 1);
+                                    if (ev.a)
                                     {
                                         mgs.cClass[mgs.cFieldChaMap[posX, posY]].cDirection = 3 - mgs.fmc.cDirection;
                                         mgs.mss.eventF = true;
-                                        mgs.mss.eventNo[0] = gs.t;
+                                        mgs.mss.eventNo[0] = ev.t;
                                         mgs.mss.eventNo[1] = 0;
                                         mgs.mss.eventNo[2] = mgs.cFieldChaMap[posX, posY];
                                     }
@@ -895,12 +895,12 @@ public class FieldModeScript : MonoBehaviour
                             }
                             if (mgs.cFieldChaMap[posX, posY] >= 0)
                             {
-                                (bool a, int t, int l, int f) ml = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cClass[mgs.cFieldChaMap[posX, posY]].cEventNo, 1);
-                                if (ml.a)
+                                (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cClass[mgs.cFieldChaMap[posX, posY]].cEventNo, 1);
+                                if (ev.a)
                                 {
                                     mgs.cClass[mgs.cFieldChaMap[posX, posY]].cDirection = 3 - mgs.fmc.cDirection;
                                     mgs.mss.eventF = true;
-                                    mgs.mss.eventNo[0] = ml.t;
+                                    mgs.mss.eventNo[0] = ev.t;
                                     mgs.mss.eventNo[1] = 0;
                                     mgs.mss.eventNo[2] = mgs.cFieldChaMap[posX, posY];
                                 }
@@ -921,34 +921,34 @@ public class FieldModeScript : MonoBehaviour
             mgs.cClass[0].cDirection = direction;
             mgs.fmc.cMPowX = x;
             mgs.fmc.cMPowY = y;
-            int a;
+            int posX;
             if (mgs.mapLoop[0])
             {
-                a = (mgs.fmc.cPosX + mgs.mapLengthX + x) % mgs.mapLengthX;
+                posX = (mgs.fmc.cPosX + mgs.mapLengthX + x) % mgs.mapLengthX;
             }
             else
             {
-                a = mgs.fmc.cPosX + x;
+                posX = mgs.fmc.cPosX + x;
             }
-            int b;
+            int posY;
             if (mgs.mapLoop[1])
             {
-                b = (mgs.fmc.cPosY + mgs.mapLengthY + y) % mgs.mapLengthY;
+                posY = (mgs.fmc.cPosY + mgs.mapLengthY + y) % mgs.mapLengthY;
             }
             else
             {
-                b = mgs.fmc.cPosY + y;
+                posY = mgs.fmc.cPosY + y;
             }
             try
             {
                 // The move is committed only when the target tile is open. The previous position
                 // is kept in cBPos for the step animation.
-                if (mgs.cMoveOkMap[a, b])
+                if (mgs.cMoveOkMap[posX, posY])
                 {
                     mgs.fmc.cBPosX = mgs.fmc.cPosX;
                     mgs.fmc.cBPosY = mgs.fmc.cPosY;
-                    mgs.fmc.cPosX = a;
-                    mgs.fmc.cPosY = b;
+                    mgs.fmc.cPosX = posX;
+                    mgs.fmc.cPosY = posY;
                     mgs.fmc.cMoved = true;
                     mgs.playerMoved = true;
                     moving = true;
@@ -999,11 +999,11 @@ public class FieldModeScript : MonoBehaviour
                     }
                     else if (mgs.foClass[mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY]].oType == 1)
                     {
-                        (bool a, int t, int l, int f) b = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.foClass[mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY]].oExNo[0], 1);
-                        if (b.a)
+                        (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.foClass[mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY]].oExNo[0], 1);
+                        if (ev.a)
                         {
                             mgs.mss.eventF = true;
-                            mgs.mss.eventNo[0] = b.t;
+                            mgs.mss.eventNo[0] = ev.t;
                             mgs.mss.eventNo[1] = 0;
                             mgs.mss.eventNo[2] = mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY];
                         }
@@ -1288,24 +1288,24 @@ public class FieldModeScript : MonoBehaviour
     //味方の存在チェック
     public (bool a, int b) AllyCheck(int cNo)
     {
-        bool dn = false;
-        int ki = 0;
+        bool cActive = false;
+        int aryNo = 0;
         for (int i = 0; i < mgs.allyClass.Length; i++)
         {
             // Mathf.Repeat wraps the search around the party. With 4 allies and a start of 5, the
             // slots tried are 1, 2, 3, 0. This lets callers simply increment the index when X is
             // pressed.
-            ki = (int)Mathf.Repeat(cNo + i, mgs.allyClass.Length);
-            if (mgs.allyClass[ki].cEnable && !mgs.allyClass[ki].cDeath)
+            aryNo = (int)Mathf.Repeat(cNo + i, mgs.allyClass.Length);
+            if (mgs.allyClass[aryNo].cEnable && !mgs.allyClass[aryNo].cDeath)
             {
-                dn = true;
+                cActive = true;
                 break;
             }
         }
         // When nobody is enabled and alive, the flag is false and the index is the last slot
         // tried, which is (cNo + Length - 1) mod Length. Callers must check the flag before
         // trusting the index as a usable ally.
-        return (dn, ki);
+        return (cActive, aryNo);
     }
 
     //---ショップ系---
@@ -1402,7 +1402,7 @@ public class FieldModeScript : MonoBehaviour
         else if (!MainGameScript.cCheck[1])
         {
             cAcseesNo[0] = x;
-            int gjeo = MainGameScript.inputlag;
+            int savedLag = MainGameScript.inputlag;
             MainGameScript.inputlag = -1;
             mgs.mss.guis.moneyObject.gameObject.SetActive(true);
             mgs.mss.guis.moneyText.text = mgs.money.ToString() + "P";
@@ -1410,7 +1410,7 @@ public class FieldModeScript : MonoBehaviour
             mgs.ShopItemListUI(0, ref MainGameScript.cNo[0], ref MainGameScript.cNo[1], z, ref MainGameScript.inputlag);
             mgs.ItemSort(ref mgs.allyClass[cAcseesNo[0]]);
             mgs.ItemListUI(ref mgs.allyClass[cAcseesNo[0]], 1, ref MainGameScript.cNo[3], ref MainGameScript.cNo[4], z, ref MainGameScript.inputlag);
-            MainGameScript.inputlag = gjeo;
+            MainGameScript.inputlag = savedLag;
             // The buy price is iMon * iEnd * 2. With iMon 5 and iEnd 3, it costs 30. The sell
             // price further down is iMon times the held count, so a full item sells back for 15.
             if (mgs.mss.stas.itemS[mgs.shs.ss.itemNo[MainGameScript.cNo[0] + MainGameScript.cNo[1]]].iMon * mgs.mss.stas.itemS[mgs.shs.ss.itemNo[MainGameScript.cNo[0] + MainGameScript.cNo[1]]].iEnd * 2 > mgs.money)
@@ -1462,7 +1462,7 @@ public class FieldModeScript : MonoBehaviour
         else if (!MainGameScript.cCheck[2])
         {
             cAcseesNo[0] = x;
-            int gjeo = MainGameScript.inputlag;
+            int savedLag = MainGameScript.inputlag;
             MainGameScript.inputlag = -1;
             mgs.mss.guis.moneyObject.gameObject.SetActive(true);
             mgs.mss.guis.moneyText.text = mgs.money.ToString() + "P";
@@ -1470,7 +1470,7 @@ public class FieldModeScript : MonoBehaviour
             mgs.ShopItemListUI(0, ref MainGameScript.cNo[0], ref MainGameScript.cNo[1], z, ref MainGameScript.inputlag);
             mgs.ItemSort(ref mgs.allyClass[cAcseesNo[0]]);
             mgs.ItemListUI(ref mgs.allyClass[cAcseesNo[0]], 1, ref MainGameScript.cNo[3], ref MainGameScript.cNo[4], z, ref MainGameScript.inputlag);
-            MainGameScript.inputlag = gjeo;
+            MainGameScript.inputlag = savedLag;
             // The counter is 0 only on the first frame of this stage, so money is taken and the
             // item added exactly once. The counter is then incremented, and later frames only wait
             // for a key.
@@ -1497,7 +1497,7 @@ public class FieldModeScript : MonoBehaviour
         else if (!MainGameScript.cCheck[3])
         {
             cAcseesNo[0] = x;
-            int gjeo = MainGameScript.inputlag;
+            int savedLag = MainGameScript.inputlag;
             MainGameScript.inputlag = -1;
             mgs.mss.guis.moneyObject.gameObject.SetActive(true);
             mgs.mss.guis.moneyText.text = mgs.money.ToString() + "P";
@@ -1505,7 +1505,7 @@ public class FieldModeScript : MonoBehaviour
             mgs.ShopItemListUI(0, ref MainGameScript.cNo[0], ref MainGameScript.cNo[1], z, ref MainGameScript.inputlag);
             mgs.ItemSort(ref mgs.allyClass[cAcseesNo[0]]);
             mgs.ItemListUI(ref mgs.allyClass[cAcseesNo[0]], 1, ref MainGameScript.cNo[3], ref MainGameScript.cNo[4], z, ref MainGameScript.inputlag);
-            MainGameScript.inputlag = gjeo;
+            MainGameScript.inputlag = savedLag;
             // Item id 0 is treated as an empty slot here, so there is nothing to sell.
             if (mgs.allyClass[cAcseesNo[0]].cpItem[MainGameScript.cNo[3] + MainGameScript.cNo[4], 0] == 0)
             {
@@ -1546,7 +1546,7 @@ public class FieldModeScript : MonoBehaviour
         else
         {
             cAcseesNo[0] = x;
-            int gjeo = MainGameScript.inputlag;
+            int savedLag = MainGameScript.inputlag;
             MainGameScript.inputlag = -1;
             mgs.mss.guis.moneyObject.gameObject.SetActive(true);
             mgs.mss.guis.moneyText.text = mgs.money.ToString() + "P";
@@ -1554,7 +1554,7 @@ public class FieldModeScript : MonoBehaviour
             mgs.ShopItemListUI(0, ref MainGameScript.cNo[0], ref MainGameScript.cNo[1], z, ref MainGameScript.inputlag);
             mgs.ItemSort(ref mgs.allyClass[cAcseesNo[0]]);
             mgs.ItemListUI(ref mgs.allyClass[cAcseesNo[0]], 1, ref MainGameScript.cNo[3], ref MainGameScript.cNo[4], z, ref MainGameScript.inputlag);
-            MainGameScript.inputlag = gjeo;
+            MainGameScript.inputlag = savedLag;
             // As with buying, the sale is applied only on the stage's first frame, while the
             // counter is still 0.
             if (MainGameScript.inputlag == 0)
