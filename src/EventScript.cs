@@ -381,7 +381,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 2)
             {
-                int chaNo = (0);
+                int chaNo = 0;
                 cho = true;
                 // Row 9 of cpItem is used as a staging row. The new item is written there with its
                 // id, amount and a third field, and then ItemSort places it. If the bag is already
@@ -394,7 +394,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 3)
             {
-                int chaNo = (0);
+                int chaNo = 0;
                 cho = true;
                 // The bag is full when cItemMass reaches the number of rows in cpItem. While it is
                 // full, the step stays on the same count and calls ItemThrow on every call, and it
@@ -420,7 +420,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 4)
             {
-                int chaNo = (0);
+                int chaNo = 0;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -438,7 +438,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 5)
             {
-                int chaNo = (0);
+                int chaNo = 0;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -807,8 +807,8 @@ public class EventScript : MonoBehaviour
                 text = null;
                 // The character is given a move range of 99 so the route search can reach any
                 // target tile, here (8,2). If no route is found, the scene jumps to count 12.
-                mss.mgs.bms.ChaTotalRangeSet((mss.mgs.cClass[4]), 99, ref mss.mgs.cClass[4].cMoveRange, 0, ref mss.mgs.cClass[4].cActionRange, false);
-                if (mss.mgs.bms.CharaMoveRoute((mss.mgs.cClass[4]), 8, 2))
+                mss.mgs.bms.ChaTotalRangeSet(mss.mgs.cClass[4], 99, ref mss.mgs.cClass[4].cMoveRange, 0, ref mss.mgs.cClass[4].cActionRange, false);
+                if (mss.mgs.bms.CharaMoveRoute(mss.mgs.cClass[4], 8, 2))
                 {
                     // cBMoved holds the route including the start tile, so Count - 1 is the number
                     // of steps to walk. For example, 5 entries give 4 steps, which read
@@ -871,8 +871,8 @@ public class EventScript : MonoBehaviour
             {
                 cho = true;
                 text = null;
-                mss.mgs.bms.ChaTotalRangeSet((mss.mgs.cClass[4]), 99, ref mss.mgs.cClass[4].cMoveRange, 0, ref mss.mgs.cClass[4].cActionRange, false);
-                if (mss.mgs.bms.CharaMoveRoute((mss.mgs.cClass[4]), 8, 6))
+                mss.mgs.bms.ChaTotalRangeSet(mss.mgs.cClass[4], 99, ref mss.mgs.cClass[4].cMoveRange, 0, ref mss.mgs.cClass[4].cActionRange, false);
+                if (mss.mgs.bms.CharaMoveRoute(mss.mgs.cClass[4], 8, 6))
                 {
                     eMass[0] = mss.mgs.cBMoved.Count - 1;
                     count++;
@@ -955,8 +955,8 @@ public class EventScript : MonoBehaviour
             {
                 cho = true;
                 text = null;
-                mss.mgs.bms.ChaTotalRangeSet((mss.mgs.cClass[2]), 99, ref mss.mgs.cClass[2].cMoveRange, 0, ref mss.mgs.cClass[2].cActionRange, false);
-                if (mss.mgs.bms.CharaMoveRoute((mss.mgs.cClass[2]), 6, 13))
+                mss.mgs.bms.ChaTotalRangeSet(mss.mgs.cClass[2], 99, ref mss.mgs.cClass[2].cMoveRange, 0, ref mss.mgs.cClass[2].cActionRange, false);
+                if (mss.mgs.bms.CharaMoveRoute(mss.mgs.cClass[2], 6, 13))
                 {
                     eMass[0] = mss.mgs.cBMoved.Count - 1;
                     count++;
@@ -1006,8 +1006,8 @@ public class EventScript : MonoBehaviour
             {
                 cho = true;
                 text = null;
-                mss.mgs.bms.ChaTotalRangeSet((mss.mgs.cClass[2]), 99, ref mss.mgs.cClass[2].cMoveRange, 0, ref mss.mgs.cClass[2].cActionRange, false);
-                if (mss.mgs.bms.CharaMoveRoute((mss.mgs.cClass[2]), 0, 13))
+                mss.mgs.bms.ChaTotalRangeSet(mss.mgs.cClass[2], 99, ref mss.mgs.cClass[2].cMoveRange, 0, ref mss.mgs.cClass[2].cActionRange, false);
+                if (mss.mgs.bms.CharaMoveRoute(mss.mgs.cClass[2], 0, 13))
                 {
                     eMass[0] = mss.mgs.cBMoved.Count - 1;
                     count++;
@@ -1083,8 +1083,8 @@ public class EventScript : MonoBehaviour
             {
                 cho = true;
                 text = null;
-                mss.mgs.bms.ChaTotalRangeSet((mss.mgs.cClass[3]), 99, ref mss.mgs.cClass[3].cMoveRange, 0, ref mss.mgs.cClass[3].cActionRange, false);
-                if (mss.mgs.bms.CharaMoveRoute((mss.mgs.cClass[3]), 7, 13))
+                mss.mgs.bms.ChaTotalRangeSet(mss.mgs.cClass[3], 99, ref mss.mgs.cClass[3].cMoveRange, 0, ref mss.mgs.cClass[3].cActionRange, false);
+                if (mss.mgs.bms.CharaMoveRoute(mss.mgs.cClass[3], 7, 13))
                 {
                     eMass[0] = mss.mgs.cBMoved.Count - 1;
                     count++;
@@ -1134,8 +1134,8 @@ public class EventScript : MonoBehaviour
             {
                 cho = true;
                 text = null;
-                mss.mgs.bms.ChaTotalRangeSet((mss.mgs.cClass[3]), 99, ref mss.mgs.cClass[3].cMoveRange, 0, ref mss.mgs.cClass[3].cActionRange, false);
-                if (mss.mgs.bms.CharaMoveRoute((mss.mgs.cClass[3]), 0, 13))
+                mss.mgs.bms.ChaTotalRangeSet(mss.mgs.cClass[3], 99, ref mss.mgs.cClass[3].cMoveRange, 0, ref mss.mgs.cClass[3].cActionRange, false);
+                if (mss.mgs.bms.CharaMoveRoute(mss.mgs.cClass[3], 0, 13))
                 {
                     eMass[0] = mss.mgs.cBMoved.Count - 1;
                     count++;
@@ -1251,14 +1251,14 @@ public class EventScript : MonoBehaviour
             else if (count == 1)
             {
                 nText = "";
-                text = (mss.mgs.cClass[eCha].cName + "は宝箱を開けた。");
+                text = mss.mgs.cClass[eCha].cName + "は宝箱を開けた。";
             }
             else if (count == 2)
             {
                 nText = "";
                 // The chest's oExNo fields hold, in order, the item id, the amount and the flag to
                 // set (a negative value means no flag). The same layout is read in steps 3 and 5.
-                text = (mss.mgs.cClass[eCha].cName + "は\n" + mss.stas.itemS[mss.mgs.foClass[eINo].oExNo[0]].iName + "を手に入れた。");
+                text = mss.mgs.cClass[eCha].cName + "は\n" + mss.stas.itemS[mss.mgs.foClass[eINo].oExNo[0]].iName + "を手に入れた。";
             }
             else if (count == 3)
             {
@@ -1311,12 +1311,12 @@ public class EventScript : MonoBehaviour
             else if (count == 1)
             {
                 nText = "";
-                text = (mss.mgs.allyClass[0].cName + "は宝箱を開けた。");
+                text = mss.mgs.allyClass[0].cName + "は宝箱を開けた。";
             }
             else if (count == 2)
             {
                 nText = "";
-                text = (mss.mgs.allyClass[0].cName + "は\n" + mss.stas.itemS[mss.mgs.foClass[eINo].oExNo[0]].iName + "を手に入れた。");
+                text = mss.mgs.allyClass[0].cName + "は\n" + mss.stas.itemS[mss.mgs.foClass[eINo].oExNo[0]].iName + "を手に入れた。";
             }
             else if (count == 3)
             {
@@ -1330,7 +1330,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 4)
             {
-                int chaNo = (0);
+                int chaNo = 0;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -1359,7 +1359,7 @@ public class EventScript : MonoBehaviour
             if (count == 0)
             {
                 nText = "";
-                text = ("鍵を開けられなかった。");
+                text = "鍵を開けられなかった。";
             }
             else
             {
@@ -1774,7 +1774,7 @@ public class EventScript : MonoBehaviour
                 // Recruitment: the ally slot is filled from the charaS entry. The name falls back
                 // to the job name when it is empty, and the sprite falls back to the job sprite
                 // when it is negative.
-                int chaNo = (1);
+                int chaNo = 1;
                 cho = true;
                 mss.mgs.allyClass[chaNo].cEnable = true;
                 mss.mgs.allyClass[chaNo].cDeath = false;
@@ -1820,7 +1820,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 15)
             {
-                int chaNo = (1);
+                int chaNo = 1;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -1838,7 +1838,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 16)
             {
-                int chaNo = (1);
+                int chaNo = 1;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -1856,7 +1856,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 17)
             {
-                int chaNo = (1);
+                int chaNo = 1;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -1870,7 +1870,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 18)
             {
-                int chaNo = (2);
+                int chaNo = 2;
                 cho = true;
                 mss.mgs.allyClass[chaNo].cEnable = true;
                 mss.mgs.allyClass[chaNo].cDeath = false;
@@ -1911,7 +1911,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 19)
             {
-                int chaNo = (2);
+                int chaNo = 2;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -1929,7 +1929,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 20)
             {
-                int chaNo = (2);
+                int chaNo = 2;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -1947,7 +1947,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 21)
             {
-                int chaNo = (2);
+                int chaNo = 2;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -1965,7 +1965,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 22)
             {
-                int chaNo = (2);
+                int chaNo = 2;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -1983,7 +1983,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 23)
             {
-                int chaNo = (2);
+                int chaNo = 2;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -2001,7 +2001,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 24)
             {
-                int chaNo = (2);
+                int chaNo = 2;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -2331,7 +2331,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 11)
             {
-                int chaNo = (3);
+                int chaNo = 3;
                 cho = true;
                 mss.mgs.allyClass[chaNo].cEnable = true;
                 mss.mgs.allyClass[chaNo].cDeath = false;
@@ -2372,7 +2372,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 12)
             {
-                int chaNo = (3);
+                int chaNo = 3;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -2529,11 +2529,11 @@ public class EventScript : MonoBehaviour
             else if (count == 8)
             {
                 nText = "";
-                text = (mss.mgs.cClass[eINo].cName + "が仲間になった。");
+                text = mss.mgs.cClass[eINo].cName + "が仲間になった。";
             }
             else if (count == 9)
             {
-                int chaNo = (5);
+                int chaNo = 5;
                 cho = true;
                 mss.mgs.allyClass[chaNo].cEnable = true;
                 mss.mgs.allyClass[chaNo].cDeath = false;
@@ -2574,7 +2574,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 10)
             {
-                int chaNo = (5);
+                int chaNo = 5;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -2592,7 +2592,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 11)
             {
-                int chaNo = (5);
+                int chaNo = 5;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -2610,7 +2610,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 12)
             {
-                int chaNo = (5);
+                int chaNo = 5;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -2628,7 +2628,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 13)
             {
-                int chaNo = (5);
+                int chaNo = 5;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -2646,7 +2646,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 14)
             {
-                int chaNo = (5);
+                int chaNo = 5;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -2664,7 +2664,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 15)
             {
-                int chaNo = (5);
+                int chaNo = 5;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -3038,7 +3038,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 6)
             {
-                int chaNo = (6);
+                int chaNo = 6;
                 cho = true;
                 mss.mgs.allyClass[chaNo].cEnable = true;
                 mss.mgs.allyClass[chaNo].cDeath = false;
@@ -3079,7 +3079,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 7)
             {
-                int chaNo = (6);
+                int chaNo = 6;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -3097,7 +3097,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 8)
             {
-                int chaNo = (6);
+                int chaNo = 6;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -3115,7 +3115,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 9)
             {
-                int chaNo = (6);
+                int chaNo = 6;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -3133,7 +3133,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 10)
             {
-                int chaNo = (6);
+                int chaNo = 6;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -3151,7 +3151,7 @@ public class EventScript : MonoBehaviour
             }
             else if (count == 11)
             {
-                int chaNo = (6);
+                int chaNo = 6;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
@@ -3171,7 +3171,7 @@ public class EventScript : MonoBehaviour
             {
                 // In this event every count from 12 up runs this last bag check, and flag 13 is
                 // set only once the bag has room.
-                int chaNo = (6);
+                int chaNo = 6;
                 cho = true;
                 if (mss.mgs.allyClass[chaNo].cItemMass >= mss.mgs.allyClass[chaNo].cpItem.GetLength(0))
                 {
