@@ -710,11 +710,11 @@ public class FieldModeScript : MonoBehaviour
             // kind 10 for that object, rather than checking the tile in front.
             if (mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY] >= 0 && mgs.foClass[mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY]].oType == 2)
             {
-                (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY], 10);
-                if (ev.a)
+                (bool eCheck, int eNo, int pItem1, int pItem2) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY], 10);
+                if (ev.eCheck)
                 {
                     mgs.mss.eventF = true;
-                    mgs.mss.eventNo[0] = ev.t;
+                    mgs.mss.eventNo[0] = ev.eNo;
                     mgs.mss.eventNo[1] = 0;
                     mgs.mss.eventNo[2] = mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY];
                 }
@@ -769,15 +769,15 @@ public class FieldModeScript : MonoBehaviour
                 {
                     if (mgs.cFieldChaMap[posX, posY] >= 0)
                     {
-                        (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cClass[mgs.cFieldChaMap[posX, posY]].cEventNo, 1);
-                        if (ev.a)
+                        (bool eCheck, int eNo, int pItem1, int pItem2) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cClass[mgs.cFieldChaMap[posX, posY]].cEventNo, 1);
+                        if (ev.eCheck)
                         {
                             // Facing codes are 0 down, 1 left, 2 right, 3 up, so 3 minus the
                             // player's facing turns the other character to face the player. For
                             // example, 0 becomes 3 and 1 becomes 2.
                             mgs.cClass[mgs.cFieldChaMap[posX, posY]].cDirection = 3 - mgs.fmc.cDirection;
                             mgs.mss.eventF = true;
-                            mgs.mss.eventNo[0] = ev.t;
+                            mgs.mss.eventNo[0] = ev.eNo;
                             mgs.mss.eventNo[1] = 0;
                             mgs.mss.eventNo[2] = mgs.cFieldChaMap[posX, posY];
                         }
@@ -817,11 +817,11 @@ public class FieldModeScript : MonoBehaviour
                                 }
                                 else
                                 {
-                                    (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(0, 0, 0, 11);
-                                    if (ev.a)
+                                    (bool eCheck, int eNo, int pItem1, int pItem2) ev = mgs.mss.eves.EventCheck(0, 0, 0, 11);
+                                    if (ev.eCheck)
                                     {
                                         mgs.mss.eventF = true;
-                                        mgs.mss.eventNo[0] = ev.t;
+                                        mgs.mss.eventNo[0] = ev.eNo;
                                         mgs.mss.eventNo[1] = 0;
                                         mgs.mss.eventNo[2] = 0;
                                     }
@@ -831,11 +831,11 @@ public class FieldModeScript : MonoBehaviour
                             // record stores that key, not the object index.
                             if (mgs.foClass[mgs.cFieldObjectMap[posX, posY]].oType == 4)
                             {
-                                (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.foClass[mgs.cFieldObjectMap[posX, posY]].oExNo[0], 1);
-                                if (ev.a)
+                                (bool eCheck, int eNo, int pItem1, int pItem2) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.foClass[mgs.cFieldObjectMap[posX, posY]].oExNo[0], 1);
+                                if (ev.eCheck)
                                 {
                                     mgs.mss.eventF = true;
-                                    mgs.mss.eventNo[0] = ev.t;
+                                    mgs.mss.eventNo[0] = ev.eNo;
                                     mgs.mss.eventNo[1] = 0;
                                     mgs.mss.eventNo[2] = mgs.foClass[mgs.cFieldObjectMap[posX, posY]].oExNo[0];
                                 }
@@ -863,12 +863,12 @@ public class FieldModeScript : MonoBehaviour
                                 }
                                 if (mgs.cFieldChaMap[posX, posY] >= 0)
                                 {
-                                    (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cClass[mgs.cFieldChaMap[posX, posY]].cEventNo, 1);
-                                    if (ev.a)
+                                    (bool eCheck, int eNo, int pItem1, int pItem2) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cClass[mgs.cFieldChaMap[posX, posY]].cEventNo, 1);
+                                    if (ev.eCheck)
                                     {
                                         mgs.cClass[mgs.cFieldChaMap[posX, posY]].cDirection = 3 - mgs.fmc.cDirection;
                                         mgs.mss.eventF = true;
-                                        mgs.mss.eventNo[0] = ev.t;
+                                        mgs.mss.eventNo[0] = ev.eNo;
                                         mgs.mss.eventNo[1] = 0;
                                         mgs.mss.eventNo[2] = mgs.cFieldChaMap[posX, posY];
                                     }
@@ -895,12 +895,12 @@ public class FieldModeScript : MonoBehaviour
                             }
                             if (mgs.cFieldChaMap[posX, posY] >= 0)
                             {
-                                (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cClass[mgs.cFieldChaMap[posX, posY]].cEventNo, 1);
-                                if (ev.a)
+                                (bool eCheck, int eNo, int pItem1, int pItem2) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.cClass[mgs.cFieldChaMap[posX, posY]].cEventNo, 1);
+                                if (ev.eCheck)
                                 {
                                     mgs.cClass[mgs.cFieldChaMap[posX, posY]].cDirection = 3 - mgs.fmc.cDirection;
                                     mgs.mss.eventF = true;
-                                    mgs.mss.eventNo[0] = ev.t;
+                                    mgs.mss.eventNo[0] = ev.eNo;
                                     mgs.mss.eventNo[1] = 0;
                                     mgs.mss.eventNo[2] = mgs.cFieldChaMap[posX, posY];
                                 }
@@ -999,11 +999,11 @@ public class FieldModeScript : MonoBehaviour
                     }
                     else if (mgs.foClass[mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY]].oType == 1)
                     {
-                        (bool a, int t, int l, int f) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.foClass[mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY]].oExNo[0], 1);
-                        if (ev.a)
+                        (bool eCheck, int eNo, int pItem1, int pItem2) ev = mgs.mss.eves.EventCheck(mgs.mapNo, mgs.fmc.cEventNo, mgs.foClass[mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY]].oExNo[0], 1);
+                        if (ev.eCheck)
                         {
                             mgs.mss.eventF = true;
-                            mgs.mss.eventNo[0] = ev.t;
+                            mgs.mss.eventNo[0] = ev.eNo;
                             mgs.mss.eventNo[1] = 0;
                             mgs.mss.eventNo[2] = mgs.cFieldObjectMap[mgs.fmc.cPosX, mgs.fmc.cPosY];
                         }
