@@ -308,25 +308,25 @@ public class MainSystemScript : MonoBehaviour
             if (inps.upKeyDown)
             {
                 tCursor[1]--;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (inps.upKey >= 60)
             {
                 tCursor[1]--;
                 inps.upKey -= 15;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
 
             if (inps.downKeyDown)
             {
                 tCursor[1]++;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (inps.downKey >= 60)
             {
                 tCursor[1]++;
                 inps.downKey -= 15;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             // Adding 3 before the modulo wraps -1 to 2, because C# % keeps the sign of the
             // dividend.
@@ -341,7 +341,7 @@ public class MainSystemScript : MonoBehaviour
                 if (tCursor[1] == 0)
                 {
                     bgmSuc[adoSNo].Stop();
-                    seSuc.PlayOneShot(bgmses.seList[3], bgmses.seVol[3]);
+                    seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CommandMenu], bgmses.seVol[(int)MainGameScript.SEList.CommandMenu]);
                     for (int i = 0; i < eventFlag.Length; i++)
                     {
                         eventFlag[i] = false;
@@ -387,7 +387,7 @@ public class MainSystemScript : MonoBehaviour
                     if (mssd.saveData)
                     {
                         bgmSuc[adoSNo].Stop();
-                        seSuc.PlayOneShot(bgmses.seList[3], bgmses.seVol[3]);
+                        seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CommandMenu], bgmses.seVol[(int)MainGameScript.SEList.CommandMenu]);
                         for (int i = 0; i < eventFlag.Length; i++)
                         {
                             eventFlag[i] = efsd.eFlag[i];
@@ -490,12 +490,12 @@ public class MainSystemScript : MonoBehaviour
                     }
                     else
                     {
-                        seSuc.PlayOneShot(bgmses.seList[5], bgmses.seVol[5]);
+                        seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     }
                 }
                 else if (tCursor[1] == 2)
                 {
-                    seSuc.PlayOneShot(bgmses.seList[0], bgmses.seVol[0]);
+                    seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerDecision], bgmses.seVol[(int)MainGameScript.SEList.CursuerDecision]);
                     tMode = 1;
                     bgmBackup = bgmseVolume[0];
                     seBackup = bgmseVolume[1];
@@ -514,25 +514,25 @@ public class MainSystemScript : MonoBehaviour
             if (inps.upKeyDown)
             {
                 tCursor[1]--;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (inps.upKey >= 30)
             {
                 tCursor[1]--;
                 inps.upKey -= 10;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
 
             if (inps.downKeyDown)
             {
                 tCursor[1]++;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (inps.downKey >= 30)
             {
                 tCursor[1]++;
                 inps.downKey -= 10;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             // Options rows are 0 BGM volume, 1 SE volume, 2 sound test up, 3 sound test down, 4
             // key config, 5 back. Left and right adjust a volume on rows 0 and 1 and move the test
@@ -542,25 +542,25 @@ public class MainSystemScript : MonoBehaviour
                 if (inps.leftKeyDown)
                 {
                     bgmseVolume[tCursor[1]]--;
-                    seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                    seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
                 else if (inps.leftKey >= 60)
                 {
                     bgmseVolume[tCursor[1]]--;
                     inps.leftKey -= 15;
-                    seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                    seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
 
                 if (inps.rightKeyDown)
                 {
                     bgmseVolume[tCursor[1]]++;
-                    seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                    seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
                 else if (inps.rightKey >= 60)
                 {
                     bgmseVolume[tCursor[1]]++;
                     inps.rightKey -= 15;
-                    seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                    seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
             }
             else if (tCursor[1] <= 3)
@@ -568,25 +568,25 @@ public class MainSystemScript : MonoBehaviour
                 if (inps.leftKeyDown)
                 {
                     testCursor--;
-                    seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                    seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
                 else if (inps.leftKey >= 60)
                 {
                     testCursor--;
                     inps.leftKey -= 15;
-                    seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                    seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
 
                 if (inps.rightKeyDown)
                 {
                     testCursor++;
-                    seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                    seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
                 else if (inps.rightKey >= 60)
                 {
                     testCursor++;
                     inps.rightKey -= 15;
-                    seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                    seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
             }
             tCursor[1] = (tCursor[1] + 6) % 6;
@@ -646,7 +646,7 @@ public class MainSystemScript : MonoBehaviour
                     mssd.bgm = bgmseVolume[0];
                     mssd.se = bgmseVolume[1];
                     Save();
-                    seSuc.PlayOneShot(bgmses.seList[0], bgmses.seVol[0]);
+                    seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerDecision], bgmses.seVol[(int)MainGameScript.SEList.CursuerDecision]);
                     for (int i = 0; i < bgmseTest.Length; i++)
                     {
                         bgmseTest[i] = 0;
@@ -658,7 +658,7 @@ public class MainSystemScript : MonoBehaviour
                 else if (tCursor[1] == 4)
                 {
                     tMode = 2;
-                    seSuc.PlayOneShot(bgmses.seList[0], bgmses.seVol[0]);
+                    seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerDecision], bgmses.seVol[(int)MainGameScript.SEList.CursuerDecision]);
                 }
                 else if (tCursor[1] == 3)
                 {
@@ -719,24 +719,24 @@ public class MainSystemScript : MonoBehaviour
             if (inps.upKeyDown)
             {
                 cCursor--;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (inps.upKey >= 60)
             {
                 cCursor--;
                 inps.upKey -= 15;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             if (inps.downKeyDown)
             {
                 cCursor++;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (inps.downKey >= 60)
             {
                 cCursor++;
                 inps.downKey -= 15;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             // There are twelve config rows. Adding 12 before the modulo wraps -1 to 11.
             cCursor = (cCursor + 12) % 12;
@@ -744,24 +744,24 @@ public class MainSystemScript : MonoBehaviour
             if (inps.leftKeyDown)
             {
                 inps.xDirect[cCursor] -= 1;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (inps.leftKey >= 60)
             {
                 inps.xDirect[cCursor] -= 1;
                 inps.leftKey -= 15;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             if (inps.rightKeyDown)
             {
                 inps.xDirect[cCursor] += 1;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (inps.rightKey >= 60)
             {
                 inps.xDirect[cCursor] += 1;
                 inps.rightKey -= 15;
-                seSuc.PlayOneShot(bgmses.seList[2], bgmses.seVol[2]);
+                seSuc.PlayOneShot(bgmses.seList[(int)MainGameScript.SEList.CursuerMove], bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             guis.configChoiceGUI.GetComponent<RectTransform>().anchoredPosition = new Vector2(60, 275 - 50 * cCursor);
             bool ch = false;
