@@ -530,25 +530,25 @@ public partial class BattleModeScript : MonoBehaviour
         {
             mgs.curPosY++;
             inputlag = 0;
-            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
         }
         else if (mgs.mss.inps.downKeyDown || ((mgs.mss.inps.downKey > 0) && (inputlag > 12)))
         {
             mgs.curPosY--;
             inputlag = 0;
-            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
         }
         if (mgs.mss.inps.leftKeyDown || ((mgs.mss.inps.leftKey > 0) && (inputlag > 12)))
         {
             mgs.curPosX--;
             inputlag = 0;
-            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
         }
         else if (mgs.mss.inps.rightKeyDown || ((mgs.mss.inps.rightKey > 0) && (inputlag > 12)))
         {
             mgs.curPosX++;
             inputlag = 0;
-            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
         }
         if (mgs.mapLoop[0])
         {
@@ -587,7 +587,7 @@ public partial class BattleModeScript : MonoBehaviour
                     break;
                 }
             }
-            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
         }
         
 
@@ -721,7 +721,7 @@ public partial class BattleModeScript : MonoBehaviour
             }
             else
             {
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[14], mgs.mss.bgmses.seVol[14]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnableCYesZNo], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnableCYesZNo]);
             }
         }
 

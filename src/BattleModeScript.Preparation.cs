@@ -31,7 +31,7 @@ public partial class BattleModeScript : MonoBehaviour
                 // Clearing x, y and every panel before entering a command keeps a cursor position
                 // left by an earlier command from indexing the new one.
                 AllAToC();
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[0], mgs.mss.bgmses.seVol[0]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerDecision], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerDecision]);
             }
             else if (mgs.mss.inps.keyDown[2])
             {
@@ -44,7 +44,7 @@ public partial class BattleModeScript : MonoBehaviour
                 MainGameScript.menuCursor[1] = 0;
                 mgs.mss.commandF = false;
                 MainGameScript.inputlag = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
             // Sub-selectors cNo[1..] are forced to zero every frame at the top level, so a command
             // always starts with its inner cursors at the origin whatever was left before.
@@ -84,7 +84,7 @@ public partial class BattleModeScript : MonoBehaviour
             else if (mgs.mss.inps.keyDown[2])
             {
                 MainGameScript.cCheck[0] = false;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
 
 
@@ -132,7 +132,7 @@ public partial class BattleModeScript : MonoBehaviour
                 y = 0;
                 z = 0;
                 MainGameScript.inputlag = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
 
@@ -209,7 +209,7 @@ public partial class BattleModeScript : MonoBehaviour
                     MainGameScript.cNo[2]--;
                 }
                 MainGameScript.inputlag = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (mgs.mss.inps.downKeyDown || mgs.mss.inps.downKey > 0 && MainGameScript.inputlag > 12)
             {
@@ -222,7 +222,7 @@ public partial class BattleModeScript : MonoBehaviour
                     MainGameScript.cNo[2]++;
                 }
                 MainGameScript.inputlag = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
 
             // Columns wrap the same way, using the grid's first dimension.
@@ -237,7 +237,7 @@ public partial class BattleModeScript : MonoBehaviour
                     MainGameScript.cNo[1]--;
                 }
                 MainGameScript.inputlag = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (mgs.mss.inps.rightKeyDown || mgs.mss.inps.rightKey > 0 && MainGameScript.inputlag > 12)
             {
@@ -250,7 +250,7 @@ public partial class BattleModeScript : MonoBehaviour
                     MainGameScript.cNo[1]++;
                 }
                 MainGameScript.inputlag = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             mgs.mss.guis.bacCursor.gameObject.SetActive(true);  //配置カーソル動かす
             // Each grid cell is 100 units wide and 80 high, with column 0 at x -300 and row 0 at y
@@ -273,7 +273,7 @@ public partial class BattleModeScript : MonoBehaviour
                         if (pUse <= 0)
                         {//キャラもう最大までいった
                             mgs.allyClass[MainGameScript.cNo[2] * mgs.mss.guis.bac.GetLength(0) + MainGameScript.cNo[1]].cJTB = false;
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                         }
                         else
                         {
@@ -283,18 +283,18 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                             else
                             {//◯付けなかった
-                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                             }
                         }
                     }
                     else
                     {//全キャラの判定
-                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     }
                 }
                 catch
                 {
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                 }
             }
 
@@ -327,7 +327,7 @@ public partial class BattleModeScript : MonoBehaviour
                 z = 0;
                 AllAToC();
                 MainGameScript.cCheck[0] = false;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
 
@@ -377,14 +377,14 @@ public partial class BattleModeScript : MonoBehaviour
                 }
                 else
                 {
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                 }
             }
             else if (mgs.mss.inps.keyDown[2])
             {
                 MainGameScript.cCheck[0] = false;
                 mgs.FieldIconReset();
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
         else if (MainGameScript.cNo[0] == 2 && !MainGameScript.cCheck[2])
@@ -430,11 +430,11 @@ public partial class BattleModeScript : MonoBehaviour
                     MainGameScript.cCheck[1] = false;
                     MainGameScript.cNo[1] = 0;
                     MainGameScript.cNo[2] = 0;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[14], mgs.mss.bgmses.seVol[14]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnableCYesZNo], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnableCYesZNo]);
                 }
                 else
                 {
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                 }
             }
             else if (mgs.mss.inps.keyDown[2])
@@ -444,7 +444,7 @@ public partial class BattleModeScript : MonoBehaviour
                 MainGameScript.cNo[1] = 0;
                 MainGameScript.cNo[2] = 0;
                 mgs.FieldIconReset();
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
 
@@ -490,7 +490,7 @@ public partial class BattleModeScript : MonoBehaviour
             if (mgs.mss.inps.keyDown[3])
             {
                 cAcseesNo[0]++;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (mgs.mss.inps.keyDown[2])
             {
@@ -505,7 +505,7 @@ public partial class BattleModeScript : MonoBehaviour
                 x = 0;
                 y = 0;
                 AllAToC();
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
         else if (MainGameScript.cNo[0] == 3 && !MainGameScript.cCheck[2])    //コマンド色々５スキル強化
@@ -526,7 +526,7 @@ public partial class BattleModeScript : MonoBehaviour
                 // refusal branches.
                 if (MainGameScript.inputlag < 1)
                 {
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     mgs.mss.guis.smallText.text = "スキルを覚えていません。";
                     MainGameScript.inputlag++;
                 }
@@ -545,7 +545,7 @@ public partial class BattleModeScript : MonoBehaviour
             {//強化できるスキルじゃない
                 if (MainGameScript.inputlag < 1)
                 {
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     mgs.mss.guis.smallText.text = "このスキルはもうレベルが上がりません。";
                     MainGameScript.inputlag++;
                 }
@@ -572,21 +572,21 @@ public partial class BattleModeScript : MonoBehaviour
                     mgs.allyClass[MainGameScript.cNo[1]].cSkill[MainGameScript.cNo[2]]++;
                     cAcseesNo[0] = MainGameScript.cNo[1];
                     MainGameScript.inputlag = 0;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[8], mgs.mss.bgmses.seVol[8]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.SP], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.SP]);
                 }
                 else if (mgs.mss.inps.keyDown[2])
                 {
                     MainGameScript.cCheck[1] = false;
                     cAcseesNo[0] = MainGameScript.cNo[1];
                     MainGameScript.inputlag = 0;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                 }
             }
             else
             {//スキルポイント足りてない
                 if (MainGameScript.inputlag < 1)
                 {
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     mgs.mss.guis.smallText.text = "スキルポイントが足りません。";
                     MainGameScript.inputlag++;
                 }
@@ -647,7 +647,7 @@ public partial class BattleModeScript : MonoBehaviour
                 x = 0;
                 y = 0;
                 z = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
         else if (MainGameScript.cNo[0] == 4 && !MainGameScript.cCheck[2])    //コマンド色々７アイテム使用
@@ -677,13 +677,13 @@ public partial class BattleModeScript : MonoBehaviour
                     MainGameScript.cNo[4] = y;
                     mgs.mss.itemF = true;
                     MainGameScript.cCheck[1] = false;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[14], mgs.mss.bgmses.seVol[14]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnableCYesZNo], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnableCYesZNo]);
                 }
                 else if (mgs.mss.inps.keyDown[2])
                 {
                     MainGameScript.inputlag = 0;
                     MainGameScript.cCheck[1] = false;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                 }
             }
             else
@@ -691,7 +691,7 @@ public partial class BattleModeScript : MonoBehaviour
                 if (MainGameScript.inputlag == 0)
                 {
                     mgs.mss.guis.smallText.text = "アイテムが存在しません。";
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     MainGameScript.inputlag++;
                 }
                 if (mgs.mss.inps.keyDown[1] || mgs.mss.inps.keyDown[2])
@@ -748,7 +748,7 @@ public partial class BattleModeScript : MonoBehaviour
                 x = 0;
                 y = 0;
                 z = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
         else if (MainGameScript.cNo[0] == 5 && !MainGameScript.cCheck[2])    //コマンド色々９アイテム装備の設定した結果
@@ -777,7 +777,7 @@ public partial class BattleModeScript : MonoBehaviour
                         {
                             mgs.allyClass[cAcseesNo[0]].ceItem[0] = -1;
                             mgs.mss.guis.smallText.text = "装備を外しました。";
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[12], mgs.mss.bgmses.seVol[12]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnable]);
                         }
                         else if (mgs.allyClass[cAcseesNo[0]].cItemType[mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[0]].cpItem[MainGameScript.cNo[1], 0]].iType] > 0)   //特性チェック
                         {
@@ -786,18 +786,18 @@ public partial class BattleModeScript : MonoBehaviour
                             // The list is sorted again right after equipping, which may reorder
                             // the slots.
                             mgs.ItemSort(ref mgs.allyClass[cAcseesNo[0]]);
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[12], mgs.mss.bgmses.seVol[12]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnable]);
                         }
                         else
                         {
                             mgs.mss.guis.smallText.text = mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[0]].cpItem[MainGameScript.cNo[1], 0]].iName + "は装備できません。";
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                         }
                     }
                     else
                     {
                         mgs.mss.guis.smallText.text = mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[0]].cpItem[MainGameScript.cNo[1], 0]].iName + "は装備できません。";
-                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     }
                     MainGameScript.inputlag++;
                 }
@@ -817,7 +817,7 @@ public partial class BattleModeScript : MonoBehaviour
                 if (MainGameScript.inputlag == 0)
                 {
                     mgs.mss.guis.smallText.text = "アイテムが存在しません。";
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     MainGameScript.inputlag++;
                 }
                 if (mgs.mss.inps.keyDown[1] || mgs.mss.inps.keyDown[2])
@@ -866,13 +866,13 @@ public partial class BattleModeScript : MonoBehaviour
                 {
                     z--;
                     MainGameScript.inputlag = 0;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
                 else if (mgs.mss.inps.rightKeyDown || mgs.mss.inps.rightKey > 0 && MainGameScript.inputlag > 12)
                 {
                     z++;
                     MainGameScript.inputlag = 0;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
 
                 // z only takes the values 0 or 1, and Repeat wraps it so pressing left on 0 gives
@@ -985,7 +985,7 @@ public partial class BattleModeScript : MonoBehaviour
                     mgs.allyClass[cAcseesNo[1]].ceItem[0] = -1;
                 }
                 MainGameScript.inputlag = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[12], mgs.mss.bgmses.seVol[12]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnable]);
             }
             else if (mgs.mss.inps.keyDown[3])
             {
@@ -993,7 +993,7 @@ public partial class BattleModeScript : MonoBehaviour
                 // frame.
                 cAcseesNo[z]++;
                 MainGameScript.cCheck[z + 1] = false;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (mgs.mss.inps.keyDown[2])
             {
@@ -1008,7 +1008,7 @@ public partial class BattleModeScript : MonoBehaviour
                 x = 0;
                 y = 0;
                 z = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
 
@@ -1065,7 +1065,7 @@ public partial class BattleModeScript : MonoBehaviour
                     // With no player unit, cCheck[1] is set so the next frame shows the warning
                     // branch in place of the battle.
                     MainGameScript.cCheck[1] = true;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                 }
 
                 MainGameScript.inputlag = 0;
@@ -1074,7 +1074,7 @@ public partial class BattleModeScript : MonoBehaviour
             {
                 MainGameScript.inputlag = 0;
                 MainGameScript.cCheck[0] = false;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
         else if (MainGameScript.cNo[0] == 7 && !MainGameScript.cCheck[2])    //コマンド色々１１

@@ -230,7 +230,7 @@ public partial class BattleModeScript : MonoBehaviour
                                     }
                                     else
                                     {
-                                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                                     }
                                 }
                             }
@@ -284,7 +284,7 @@ public partial class BattleModeScript : MonoBehaviour
                             MainGameScript.cCheck[0] = true;
                             MainGameScript.inputlag = 0;
                             (x, y) = (0, 0);
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[0], mgs.mss.bgmses.seVol[0]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerDecision], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerDecision]);
                         }
                         else if (mgs.mss.inps.keyDown[2])
                         {
@@ -329,7 +329,7 @@ public partial class BattleModeScript : MonoBehaviour
                                 MainGameScript.menuCursor[1] = 0;
                                 MainGameScript.inputlag = 0;
                             }
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                         }
                         // Every menu level below the top is cleared while the top menu is active.
                         // A submenu therefore always opens at index 0.
@@ -394,7 +394,7 @@ public partial class BattleModeScript : MonoBehaviour
                                 mgs.curPosX = mgs.cho[0].cPosX;
                                 mgs.curPosY = mgs.cho[0].cPosY;
                                 mgs.cho[0].moveRangeCheak = false;
-                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                             }
                         }
                         else
@@ -403,7 +403,7 @@ public partial class BattleModeScript : MonoBehaviour
                             //Ｃキー
                             if (mgs.mss.inps.keyDown[1])
                             {
-                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                             }
                             //Ｚキー
                             else if (mgs.mss.inps.keyDown[2])
@@ -413,7 +413,7 @@ public partial class BattleModeScript : MonoBehaviour
                                 mgs.curPosX = mgs.cho[0].cPosX;
                                 mgs.curPosY = mgs.cho[0].cPosY;
                                 mgs.cho[0].moveRangeCheak = false;
-                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                             }
                         }
                     }
@@ -487,7 +487,7 @@ public partial class BattleModeScript : MonoBehaviour
                         else if (mgs.mss.inps.keyDown[2])
                         {
                             MainGameScript.cCheck[0] = false;
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                         }
                     }
                     //攻撃
@@ -555,7 +555,7 @@ public partial class BattleModeScript : MonoBehaviour
                             // zeroed on exit so the next screen starts at the top.
                             x = 0; y = 0; z = 0;
                             MainGameScript.inputlag = 0;
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                         }
                         //所持品
                     }
@@ -593,7 +593,7 @@ public partial class BattleModeScript : MonoBehaviour
                             MainGameScript.cCheck[0] = false;
                             x = 0; y = 0; z = 0;
                             MainGameScript.inputlag = 0;
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                         }
                         //所持品右
                     }
@@ -623,13 +623,13 @@ public partial class BattleModeScript : MonoBehaviour
                                 // Here the screen just returns to the list.
                                 mgs.mss.itemF = true;
                                 MainGameScript.cCheck[1] = false;
-                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[14], mgs.mss.bgmses.seVol[14]);
+                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnableCYesZNo], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnableCYesZNo]);
                             }
                             else if (mgs.mss.inps.keyDown[2])
                             {
                                 MainGameScript.inputlag = 0;
                                 MainGameScript.cCheck[1] = false;
-                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                             }
                         }
                         else
@@ -639,7 +639,7 @@ public partial class BattleModeScript : MonoBehaviour
                             if (MainGameScript.inputlag == 0)
                             {
                                 mgs.mss.guis.smallText.text = "アイテムが存在しません。";
-                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                                 MainGameScript.inputlag++;
                             }
 
@@ -681,7 +681,7 @@ public partial class BattleModeScript : MonoBehaviour
                             MainGameScript.cCheck[0] = false;
                             x = 0; y = 0; z = 0;
                             MainGameScript.inputlag = 0;
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                         }
                         //装備の変更
                     }
@@ -712,7 +712,7 @@ public partial class BattleModeScript : MonoBehaviour
                                         mgs.cho[0].ceItem[0] = -1;
                                         mgs.mss.guis.smallText.text = "装備を外しました。";
 
-                                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[12], mgs.mss.bgmses.seVol[12]);
+                                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnable]);
                                         //装備可能か
                                     }
                                     else if (mgs.cho[0].cItemType[mgs.mss.stas.itemS[mgs.cho[0].cpItem[MainGameScript.cNo[1], 0]].iType] > 0)
@@ -722,19 +722,19 @@ public partial class BattleModeScript : MonoBehaviour
                                         // The list is sorted again after equipping, since the sort
                                         // order can depend on which item is equipped.
                                         mgs.ItemSort(mgs.cho[0]);
-                                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[12], mgs.mss.bgmses.seVol[12]);
+                                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnable]);
                                         //装備できない
                                     }
                                     else
                                     {
                                         mgs.mss.guis.smallText.text = mgs.mss.stas.itemS[mgs.cho[0].cpItem[MainGameScript.cNo[1], 0]].iName + "は装備できません。";
-                                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                                     }
                                 }
                                 else
                                 {
                                     mgs.mss.guis.smallText.text = mgs.mss.stas.itemS[mgs.cho[0].cpItem[MainGameScript.cNo[1], 0]].iName + "は装備できません。";
-                                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                                 }
                             }
 
@@ -755,7 +755,7 @@ public partial class BattleModeScript : MonoBehaviour
                             if (MainGameScript.inputlag == 0)
                             {
                                 mgs.mss.guis.smallText.text = "アイテムが存在しません。";
-                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                                 MainGameScript.inputlag++;
                             }
 
@@ -818,7 +818,7 @@ public partial class BattleModeScript : MonoBehaviour
                         }
                         else if (mgs.mss.inps.keyDown[1])
                         {
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[5], mgs.mss.bgmses.seVol[5]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                         }
 
                         //キャンセル
@@ -826,7 +826,7 @@ public partial class BattleModeScript : MonoBehaviour
                         {
                             MainGameScript.cCheck[0] = false;
                             mgs.cho[0].itemRangeCheak = false;
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                         }
                     }
                     else if (MainGameScript.cNo[0] == 8 && !MainGameScript.cCheck[2])
@@ -843,13 +843,13 @@ public partial class BattleModeScript : MonoBehaviour
                         {
                             z--;
                             MainGameScript.inputlag = 0;
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                         }
                         else if (mgs.mss.inps.rightKeyDown || (mgs.mss.inps.rightKey > 0 && MainGameScript.inputlag > 12))
                         {
                             z++;
                             MainGameScript.inputlag = 0;
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[2], mgs.mss.bgmses.seVol[2]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                         }
                         // Mathf.Repeat wraps z into 0 or 1: -1 becomes 1 and 2 becomes 0. The
                         // cursor switches between the giver's side (0) and the receiver's side
@@ -956,7 +956,7 @@ public partial class BattleModeScript : MonoBehaviour
                             // Trading can repeat on this screen. cTraded only records that at
                             // least one swap happened.
                             mgs.cho[0].cTraded = true;
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[12], mgs.mss.bgmses.seVol[12]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnable]);
                         }
                         //Zキー
                         else if (mgs.mss.inps.keyDown[2])
@@ -987,7 +987,7 @@ public partial class BattleModeScript : MonoBehaviour
                             }
                             else
                             {
-                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                             }
                         }
                         //待機
@@ -1026,7 +1026,7 @@ public partial class BattleModeScript : MonoBehaviour
                             MainGameScript.cCheck[0] = false;
                             x = 0; y = 0; z = 0;
                             MainGameScript.inputlag = 0;
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                         }
                     }
                     //ターン終了
@@ -1049,7 +1049,7 @@ public partial class BattleModeScript : MonoBehaviour
                     else if (mgs.mss.inps.keyDown[2])
                     {
                         phase = 0;
-                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[1], mgs.mss.bgmses.seVol[1]);
+                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                     }
                 }
             }
