@@ -1245,7 +1245,7 @@ public class EventScript : MonoBehaviour
             if (count == 0)
             {
                 cho = true;
-                mss.seSuc.PlayOneShot(mss.bgmses.seList[10], mss.bgmses.seVol[10]);
+                mss.seSuc.PlayOneShot(mss.bgmses.seList[(int)MainGameScript.SEList.Gold], mss.bgmses.seVol[(int)MainGameScript.SEList.Gold]);
                 count++;
             }
             else if (count == 1)
@@ -1305,7 +1305,7 @@ public class EventScript : MonoBehaviour
             if (count == 0)
             {
                 cho = true;
-                mss.seSuc.PlayOneShot(mss.bgmses.seList[10], mss.bgmses.seVol[10]);
+                mss.seSuc.PlayOneShot(mss.bgmses.seList[(int)MainGameScript.SEList.Gold], mss.bgmses.seVol[(int)MainGameScript.SEList.Gold]);
                 count++;
             }
             else if (count == 1)
