@@ -46,7 +46,7 @@ public class FieldModeScript : MonoBehaviour
                 MainGameScript.cCheck[0] = true;
                 MainGameScript.inputlag = 0;
                 x = 0; y = 0; z = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerDecision], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerDecision]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerDecision], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerDecision]);
             }
             else if (mgs.mss.inps.keyDown[2])
             {
@@ -55,7 +55,7 @@ public class FieldModeScript : MonoBehaviour
                 MainGameScript.menuCursor[0] = MainGameScript.menuCursor[1] = 0;
                 mgs.mss.commandF = false;
                 MainGameScript.inputlag = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
             mgs.mss.guis.descriptionObject.gameObject.SetActive(true);
             string hint = "困ったときのヒント\n";
@@ -115,7 +115,7 @@ public class FieldModeScript : MonoBehaviour
             if (mgs.mss.inps.keyDown[3])
             {
                 cAcseesNo[0]++;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (mgs.mss.inps.keyDown[2])
             {
@@ -127,7 +127,7 @@ public class FieldModeScript : MonoBehaviour
                 cAcseesNo[0] = 0; cAcseesNo[1] = 0;
                 MainGameScript.inputlag = 0;
                 x = 0; y = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
         else if (MainGameScript.cNo[0] == 0 && !MainGameScript.cCheck[2])
@@ -146,7 +146,7 @@ public class FieldModeScript : MonoBehaviour
                 // frame.
                 if (MainGameScript.inputlag < 1)
                 {
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     mgs.mss.guis.smallText.text = "スキルを覚えていません。";
                     MainGameScript.inputlag++;
                 }
@@ -165,7 +165,7 @@ public class FieldModeScript : MonoBehaviour
                 {
                     if (MainGameScript.inputlag < 1)
                     {
-                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
+                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                         mgs.mss.guis.smallText.text = "このスキルはもうレベルが上がりません。";
                         MainGameScript.inputlag++;
                     }
@@ -191,21 +191,21 @@ public class FieldModeScript : MonoBehaviour
                             mgs.allyClass[MainGameScript.cNo[1]].cSkill[MainGameScript.cNo[2]]++;
                             cAcseesNo[0] = MainGameScript.cNo[1];
                             MainGameScript.inputlag = 0;
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.SP], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.SP]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.SP], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.SP]);
                         }
                         else if (mgs.mss.inps.keyDown[2])
                         {
                             MainGameScript.cCheck[1] = false;
                             cAcseesNo[0] = MainGameScript.cNo[1];
                             MainGameScript.inputlag = 0;
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                         }
                     }
                     else
                     {
                         if (MainGameScript.inputlag < 1)
                         {
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                             mgs.mss.guis.smallText.text = "スキルポイントが足りません。";
                             MainGameScript.inputlag++;
                         }
@@ -254,7 +254,7 @@ public class FieldModeScript : MonoBehaviour
             else if (mgs.mss.inps.keyDown[3])
             {
                 cAcseesNo[0]++;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (mgs.mss.inps.keyDown[2])
             {
@@ -266,7 +266,7 @@ public class FieldModeScript : MonoBehaviour
                 cAcseesNo[0] = 0; cAcseesNo[1] = 0;
                 MainGameScript.inputlag = 0;
                 x = 0; y = 0; z = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
         else if (MainGameScript.cNo[0] == 1 && !MainGameScript.cCheck[2])
@@ -297,13 +297,13 @@ public class FieldModeScript : MonoBehaviour
                     MainGameScript.cNo[3] = x; MainGameScript.cNo[4] = y;
                     mgs.mss.itemF = true;
                     MainGameScript.cCheck[1] = false;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnableCYesZNo], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnableCYesZNo]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnableCYesZNo], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnableCYesZNo]);
                 }
                 else if (mgs.mss.inps.keyDown[2])
                 {
                     MainGameScript.inputlag = 0;
                     MainGameScript.cCheck[1] = false;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                 }
             }
             else
@@ -311,7 +311,7 @@ public class FieldModeScript : MonoBehaviour
                 if (MainGameScript.inputlag == 0)
                 {
                     mgs.mss.guis.smallText.text = "アイテムが存在しません。";
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     MainGameScript.inputlag++;
                 }
                 if (mgs.mss.inps.keyDown[1] || mgs.mss.inps.keyDown[2])
@@ -352,7 +352,7 @@ public class FieldModeScript : MonoBehaviour
             else if (mgs.mss.inps.keyDown[3])
             {
                 cAcseesNo[0]++;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (mgs.mss.inps.keyDown[2])
             {
@@ -364,7 +364,7 @@ public class FieldModeScript : MonoBehaviour
                 cAcseesNo[0] = 0; cAcseesNo[1] = 0;
                 MainGameScript.inputlag = 0;
                 x = 0; y = 0; z = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
         else if (MainGameScript.cNo[0] == 2 && !MainGameScript.cCheck[2])
@@ -392,7 +392,7 @@ public class FieldModeScript : MonoBehaviour
                             mgs.allyClass[cAcseesNo[0]].ceItem[0] = -1;
 
                             mgs.mss.guis.smallText.text = "装備を外しました。";
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnable], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnable]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnable]);
                         }
                         else if (mgs.allyClass[cAcseesNo[0]].cItemType[mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[0]].cpItem[MainGameScript.cNo[1], 0]].iType] > 0)
                         {
@@ -401,18 +401,18 @@ public class FieldModeScript : MonoBehaviour
                             // Sorting after equipping can move items, so the slot index is only
                             // valid until this call.
                             mgs.ItemSort(ref mgs.allyClass[cAcseesNo[0]]);
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnable], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnable]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnable]);
                         }
                         else
                         {
                             mgs.mss.guis.smallText.text = mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[0]].cpItem[MainGameScript.cNo[1], 0]].iName + "は装備できません。";
-                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
+                            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                         }
                     }
                     else
                     {
                         mgs.mss.guis.smallText.text = mgs.mss.stas.itemS[mgs.allyClass[cAcseesNo[0]].cpItem[MainGameScript.cNo[1], 0]].iName + "は装備できません。";
-                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
+                        mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     }
                     // Raising the counter lets this result run once. The C or Z check below then
                     // closes it.
@@ -434,7 +434,7 @@ public class FieldModeScript : MonoBehaviour
                 if (MainGameScript.inputlag == 0)
                 {
                     mgs.mss.guis.smallText.text = "アイテムが存在しません。";
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     MainGameScript.inputlag++;
                 }
                 if (mgs.mss.inps.keyDown[1] || mgs.mss.inps.keyDown[2])
@@ -479,13 +479,13 @@ public class FieldModeScript : MonoBehaviour
                 {
                     z--;
                     MainGameScript.inputlag = 0;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
                 else if (mgs.mss.inps.rightKeyDown || mgs.mss.inps.rightKey > 0 && MainGameScript.inputlag > 12)
                 {
                     z++;
                     MainGameScript.inputlag = 0;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
                 // z picks which ally's list the cursor is on: 0 is the left list and 1 is the
                 // right. Mathf.Repeat turns -1 into 1 and 2 into 0.
@@ -580,7 +580,7 @@ public class FieldModeScript : MonoBehaviour
                 }
 
                 MainGameScript.inputlag = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnable], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnable]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandEnable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandEnable]);
                 Debug.Log("aaa");
             }
             else if (mgs.mss.inps.keyDown[3])
@@ -589,7 +589,7 @@ public class FieldModeScript : MonoBehaviour
                 // cleared as well.
                 cAcseesNo[z]++;
                 MainGameScript.cCheck[z + 1] = false;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (mgs.mss.inps.keyDown[2])
             {
@@ -601,7 +601,7 @@ public class FieldModeScript : MonoBehaviour
                 cAcseesNo[0] = 0; cAcseesNo[1] = 0;
                 MainGameScript.inputlag = 0;
                 x = 0; y = 0; z = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
         //セーブ画面------------------------------------------
@@ -618,7 +618,7 @@ public class FieldModeScript : MonoBehaviour
             {
                 MainGameScript.inputlag = 0;
                 MainGameScript.cCheck[0] = false;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
         else if (MainGameScript.cNo[0] == 4 && !MainGameScript.cCheck[2])
@@ -631,7 +631,7 @@ public class FieldModeScript : MonoBehaviour
             mgs.mss.Save();
             // Setting the flag moves on the next frame, so saving runs exactly once.
             MainGameScript.cCheck[2] = true;
-            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.SP], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.SP]);
+            mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.SP], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.SP]);
         }
         else if (MainGameScript.cNo[0] == 4 && !MainGameScript.cCheck[3])
         {
@@ -676,7 +676,7 @@ public class FieldModeScript : MonoBehaviour
             else if (mgs.mss.inps.keyDown[3])
             {
                 mgs.mss.commandF = true;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandMenu], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandMenu]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandMenu], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandMenu]);
             }
             else if (mgs.mss.inps.upKeyDown || mgs.mss.inps.upKey > 0)
             {
@@ -812,7 +812,7 @@ public class FieldModeScript : MonoBehaviour
                                 }
                                 if (canUnlock)
                                 {
-                                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.Gold], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.Gold]);
+                                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.Gold], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.Gold]);
                                     mgs.foClass[mgs.cFieldObjectMap[posX, posY]].oEnable = false;
                                 }
                                 else
@@ -1328,13 +1328,13 @@ public class FieldModeScript : MonoBehaviour
                 {
                     z--;
                     MainGameScript.inputlag = 0;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
                 else if (mgs.mss.inps.rightKeyDown || mgs.mss.inps.rightKey > 0 && MainGameScript.inputlag > 12)
                 {
                     z++;
                     MainGameScript.inputlag = 0;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
                 }
                 // z picks the active side: 0 is the shop list for buying and 1 is the ally's items
                 // for selling. Repeat keeps it at 0 or 1, so -1 becomes 1.
@@ -1380,7 +1380,7 @@ public class FieldModeScript : MonoBehaviour
             if (mgs.mss.inps.keyDown[3])
             {
                 cAcseesNo[0]++;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerMove], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerMove]);
             }
             else if (mgs.mss.inps.keyDown[2])
             {
@@ -1395,7 +1395,7 @@ public class FieldModeScript : MonoBehaviour
                 MainGameScript.inputlag = 0;
                 x = 0; y = 0; z = 0;
                 mgs.mss.shopF = false;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
         //購入処理--
@@ -1418,7 +1418,7 @@ public class FieldModeScript : MonoBehaviour
                 if (MainGameScript.inputlag == 0)
                 {
                     mgs.mss.guis.smallText.text = "お金が足りません。";
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     MainGameScript.inputlag++;
                 }
                 if (mgs.mss.inps.keyDown[1] || mgs.mss.inps.keyDown[3] || mgs.mss.inps.keyDown[2])
@@ -1432,7 +1432,7 @@ public class FieldModeScript : MonoBehaviour
                 if (MainGameScript.inputlag == 0)
                 {
                     mgs.mss.guis.smallText.text = "そのキャラクターはこれ以上アイテムを持てません。";
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     MainGameScript.inputlag++;
                 }
                 if (mgs.mss.inps.keyDown[1] || mgs.mss.inps.keyDown[3] || mgs.mss.inps.keyDown[2])
@@ -1449,13 +1449,13 @@ public class FieldModeScript : MonoBehaviour
                 {
                     MainGameScript.cCheck[1] = true;
                     MainGameScript.inputlag = 0;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.Key], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.Key]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.Key], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.Key]);
                 }
                 else if (mgs.mss.inps.keyDown[3] || mgs.mss.inps.keyDown[2])
                 {
                     MainGameScript.cCheck[0] = false;
                     MainGameScript.inputlag = 0;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                 }
             }
         }
@@ -1511,7 +1511,7 @@ public class FieldModeScript : MonoBehaviour
             {
                 if (MainGameScript.inputlag == 0)
                 {
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CommandInabilitable], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CommandInabilitable]);
                     MainGameScript.inputlag++;
                 }
                 mgs.mss.guis.smallText.text = "無いので売れません。";
@@ -1531,7 +1531,7 @@ public class FieldModeScript : MonoBehaviour
                 {
                     MainGameScript.cCheck[3] = true;
                     MainGameScript.inputlag = 0;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.Key], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.Key]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.Key], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.Key]);
                 }
                 else if (mgs.mss.inps.keyDown[3] || mgs.mss.inps.keyDown[2])
                 {
@@ -1539,7 +1539,7 @@ public class FieldModeScript : MonoBehaviour
                     MainGameScript.cCheck[1] = false;
                     MainGameScript.cCheck[2] = false;
                     MainGameScript.inputlag = 0;
-                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
+                    mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
                 }
             }
         }
@@ -1621,7 +1621,7 @@ public class FieldModeScript : MonoBehaviour
                 MainGameScript.cCheck[0] = true;
                 MainGameScript.cCheck[1] = true;
                 MainGameScript.inputlag = 0;
-                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], (float)mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
+                mgs.mss.seSuc.PlayOneShot(mgs.mss.bgmses.seList[(int)MainGameScript.SEList.CursuerCancel], mgs.mss.bgmses.seVol[(int)MainGameScript.SEList.CursuerCancel]);
             }
         }
         //Yes or No--
