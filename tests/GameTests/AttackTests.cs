@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>Battles, part 2: attacks, the CPU's attacks and items, unlocking, battle items, victory and defeat, played through the scene.</summary>
+/// <summary>Battles: attacks, the CPU's attacks and items, unlocking, battle items, victory and defeat, played through the scene.</summary>
 public class AttackTests
 {
 

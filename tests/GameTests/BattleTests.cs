@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>Battles, part 1: the battle maps, preparation, the player's turn, EndPhase and the CPU's moves, played through the scene.</summary>
+/// <summary>Battles: the maps, preparation, the player's turn, EndPhase and the CPU's moves, played through the scene.</summary>
 public class BattleTests
 {
     const KeyCode C = KeyCode.C, Z = KeyCode.Z, X = KeyCode.X, U = KeyCode.UpArrow, D = KeyCode.DownArrow, L = KeyCode.LeftArrow, R = KeyCode.RightArrow;
